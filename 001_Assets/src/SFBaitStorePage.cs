@@ -45,6 +45,12 @@ public class SFBaitStorePage : MonoBehaviour {
 	/// </summary>
 	public void SwapList()
 	{	
-
+		// Shows the next list (the first after the last) and its button, hiding the others.
+		_currentSelectedListIndex = (_currentSelectedListIndex + 1) % ItemLists.Length;
+		for (int i = 0; i < ItemLists.Length; i++)
+		{
+			ItemLists[i].SetActive(i == _currentSelectedListIndex);
+			Buttons[i].SetActive(i == _currentSelectedListIndex);
+		}
 	}
 }

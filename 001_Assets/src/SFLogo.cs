@@ -24,6 +24,11 @@ public class SFLogo : MonoBehaviour {
 	void Start()
 	{
 		_onLoadLevelActiondHandler = OnLoadLevelActiondHandler;
+
+		if (Application.isWebPlayer)
+		{
+			SetupCanvas();
+		}
 	}
 	
 	//follow the device's landscape orientation

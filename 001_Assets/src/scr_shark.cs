@@ -229,7 +229,7 @@ public class scr_shark : MonoBehaviour {
 				@global.playerhead.SetTrigger("bite");
 				if (_fishBite != null)
 				{
-					_fishBite(gameObject.name, @global.lives == 0, shark.vertical);
+					_fishBite(gameObject.name, shark.vertical, @global.lives == 0);
 				}
 				drops.Stop();
 				// Small fish cost one life; a big shark takes all lives.

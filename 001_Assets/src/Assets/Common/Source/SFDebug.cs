@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
@@ -30,19 +31,26 @@ namespace Assets.Common.Source {
 		}
 
 
-		public static void LogWarning( string message ) {
+		// The caller's file and member are filled in by the compiler, so call sites pass only the message.
+		public static void LogWarning( string message, [CallerFilePath] string file = "", [CallerMemberName] string member = "" ) {
 			if (!Debug.isDebugBuild)
 				return;
+			if (!_turnOffEverything && _logWarnings)
+				Log(message, SFLogTypes.WARNING, file, member);
 		}
 
-		public static void LogError( string message ) {
+		public static void LogError( string message, [CallerFilePath] string file = "", [CallerMemberName] string member = "" ) {
 			if (!Debug.isDebugBuild)
 				return;
+			if (!_turnOffEverything && _logErrors)
+				Log(message, SFLogTypes.ERROR, file, member);
 		}
 
-		public static void Log( string message ) {
+		public static void Log( string message, [CallerFilePath] string file = "", [CallerMemberName] string member = "" ) {
 			if (!Debug.isDebugBuild)
 				return;
+			if (!_turnOffEverything && _logMessages)
+				Log(message, SFLogTypes.INFO, file, member);
 		}
 
 
@@ -64,10 +72,11 @@ namespace Assets.Common.Source {
 					break;
 			}
 
-			// Keeps only the text after the last backslash and drops ".cs", so
-			// "Assets\Common\Source\SFDebug.cs" becomes "SFDebug"; with no backslash, LastIndexOf
-			// gives -1 and the whole name is kept. A null className throws here.
-			className = className.Substring(className.LastIndexOf("\\", StringComparison.Ordinal) + 1).Replace(".cs", string.Empty);
+			// Keeps only the text after the last backslash or slash and drops ".cs", so
+			// "Assets\Common\Source\SFDebug.cs" or "Assets/Common/Source/SFDebug.cs" becomes "SFDebug";
+			// with no separator, LastIndexOfAny gives -1 and the whole name is kept. A null className
+			// throws here.
+			className = className.Substring(className.LastIndexOfAny(new[] { '\\', '/' }) + 1).Replace(".cs", string.Empty);
 			formattedMessage.Append($" <b>[{DateTime.Now}] [{logType}]</b> {className} {methodName}()</color><b>  {message}</b>");
 			formattedMessage.Append("\n");
 			// Debug.Log takes an object, so the builder is printed through its ToString.
