@@ -25,7 +25,10 @@ public static class Scenes
 	public static void Start()
 	{
 		EngineHost.Reset();
-		Physics2D.gravity = new Vector2(0, -5f);
+		// The project's physics settings: fish (layer 10) pass through each other and the magnet (11).
+		Physics2D.gravity = new Vector2(0, -3f);
+		Physics2D.IgnoreLayerCollision(10, 10);
+		Physics2D.IgnoreLayerCollision(10, 11);
 		EngineHost.RegisterScene("splash", () => Build(BuildSplash));
 		EngineHost.RegisterScene("test", () => Build(BuildGame));
 		EngineHost.LoadFirstScene();
@@ -458,13 +461,13 @@ public static class Scenes
 
 		// The rope hangs from a fixed top; the player swings on it.
 		GameObject rope = Child(game, "Rope");
-		Rigidbody2D ropeTop = Child(rope, "RopeTop", 0, 2).AddComponent<Rigidbody2D>();
+		Rigidbody2D ropeTop = Child(rope, "RopeTop", 0, 1).AddComponent<Rigidbody2D>();
 		ropeTop.isKinematic = true;
 		ropeTop.gameObject.AddComponent<scr_nullcollision>();
-		GameObject constraint = Child(rope, "constraint", 0, 2);
+		GameObject constraint = Child(rope, "constraint", 0, 1);
 		system.rope_parent = rope.transform;
 
-		GameObject playerObject = Child(game, "Player", 0, -3f);
+		GameObject playerObject = Child(game, "Player", 0, -4f);
 		playerObject.layer = 9;
 		Rigidbody2D body = playerObject.AddComponent<Rigidbody2D>();
 		body.mass = 10;
@@ -598,6 +601,7 @@ public static class Scenes
 	private static GameObject Fish(string name, bool canFly, bool big)
 	{
 		GameObject fish = Prefab(name);
+		fish.layer = 10;
 		fish.AddComponent<Rigidbody2D>();
 		fish.AddComponent<CircleCollider2D>().radius = big ? 0.8f : 0.4f;
 		fish.AddComponent<AudioSource>();
@@ -608,10 +612,11 @@ public static class Scenes
 		shark.anim = Add<Animator>(fish, "anim");
 		shark.gfx = Child(fish, "gfx").transform;
 		shark.sprites = Enumerable.Range(0, 3).Select(i => Add<SpriteRenderer>(shark.gfx.gameObject, "sprite" + i)).ToArray();
-		shark.colors = new[] { Color.red, Color.blue, Color.green };
+		shark.colors = new[] { Color.red, new Color(0.2f, 0.4f, 1f), new Color(0.9f, 0.5f, 0.9f) };
 		// The snout's push collider: touching with it is a bump, not a bite.
 		CircleCollider2D push = Child(fish, "push", -0.4f, 0).AddComponent<CircleCollider2D>();
 		push.radius = 0.15f;
+		push.gameObject.layer = 10;
 		shark.push_collider = push;
 		Fill(shark);
 		return fish;

@@ -38,8 +38,8 @@ namespace UnityEngine
 			{
 				if (enabledField == value) return;
 				enabledField = value;
-				if (destroyed || Engine.loading || !awoken || !go.activeInHierarchy) return;
-				if (value) Engine.Enable(this); else Engine.Disable(this);
+				if (!value) Engine.Disable(this);
+				else if (!destroyed && !Engine.loading && awoken && go.activeInHierarchy) Engine.Enable(this);
 			}
 		}
 
@@ -93,8 +93,7 @@ namespace UnityEngine
 			Detach();
 			if (parent != null) Attach(parent);
 			if (worldPositionStays) { position = p; rotation = r; }
-			if (Engine.loading) return;
-			if (!was && go.activeInHierarchy) Engine.Activate(go);
+			if (!was && go.activeInHierarchy && !Engine.loading) Engine.Activate(go);
 			else if (was && !go.activeInHierarchy) Engine.Deactivate(go);
 		}
 
@@ -114,7 +113,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public Vector3 TransformPoint(Vector3 p) => position + p;
 		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();

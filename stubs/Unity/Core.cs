@@ -38,11 +38,9 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) { if (Check(index, "")) Engine.pendingLoad = index; }
 		public static void LoadLevel(string name) { int i = Index(name); if (Check(i, name)) Engine.pendingLoad = i; }
-		public static AsyncOperation LoadLevelAsync(string name) => LoadLevelAsync(Index(name), name);
-		public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(index, "");
-
-		private static AsyncOperation LoadLevelAsync(int index, string name)
+		public static AsyncOperation LoadLevelAsync(string name)
 		{
+			int index = Index(name);
 			if (!Check(index, name)) return null;
 			AsyncOperation op = new AsyncOperation { scene = index };
 			Engine.asyncOps.Add(op);
@@ -107,11 +105,8 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => true;
 		public static void Log(object message) => Write(message);
-		public static void Log(object message, Object context) => Write(message);
 		public static void LogWarning(object message) => Write(message);
-		public static void LogWarning(object message, Object context) => Write(message);
 		public static void LogError(object message) => Write(message);
-		public static void LogError(object message, Object context) => Write(message);
 		private static void Write(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
 	}
 

@@ -171,7 +171,6 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal double due;
-			internal float repeat;
 			internal bool done;
 		}
 
@@ -413,7 +412,7 @@ namespace UnityEngine
 			try
 			{
 				object result = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg });
-				if (result is IEnumerator routine) StartCoroutine(b, routine, name);
+				if (result is IEnumerator routine) StartCoroutine(b, routine);
 			}
 			catch (Exception e) { LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
 			return true;
@@ -433,7 +432,7 @@ namespace UnityEngine
 
 		// ---- coroutines and invokes
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.go.activeInHierarchy)
@@ -441,7 +440,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, routine = routine, method = method };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Advance(co);
@@ -491,7 +490,7 @@ namespace UnityEngine
 				if (i.done) continue;
 				if (i.owner.destroyed) { i.done = true; continue; }
 				if (time + 1e-7 < i.due) continue;
-				if (i.repeat > 0) i.due += i.repeat; else i.done = true;
+				i.done = true;
 				if (!Call(i.owner, i.method)) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
 			}
 		}

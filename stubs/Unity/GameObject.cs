@@ -57,8 +57,7 @@ namespace UnityEngine
 			if (activeSelfField == value || destroyed) return;
 			bool was = activeInHierarchy;
 			activeSelfField = value;
-			if (Engine.loading) return;
-			if (!was && activeInHierarchy) Engine.Activate(this);
+			if (!was && activeInHierarchy && !Engine.loading) Engine.Activate(this);
 			else if (was && !activeInHierarchy) Engine.Deactivate(this);
 		}
 

@@ -11,17 +11,10 @@ namespace UnityEngine
 		internal bool started;
 
 		/// <summary>Runs the routine up to its first yield now; see EngineHost for when it resumes.</summary>
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			System.Reflection.MethodInfo m = Engine.FindMethod(GetType(), methodName);
-			return m == null ? null : Engine.StartCoroutine(this, m.Invoke(this, null) as IEnumerator, methodName);
-		}
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 
 		public void StopCoroutine(IEnumerator routine) => Stop(c => c.routine == routine);
 		public void StopCoroutine(Coroutine routine) => Stop(c => c == routine);
-		public void StopCoroutine(string methodName) => Stop(c => c.method == methodName);
 		public void StopAllCoroutines() => Stop(c => true);
 
 		private void Stop(System.Predicate<Coroutine> match)
@@ -30,11 +23,9 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the method after time seconds of game (scaled) time.</summary>
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void Invoke(string methodName, float time)
 		{
-			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Engine.time + time, repeat = repeatRate });
+			Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Engine.time + time });
 		}
 
 		public void CancelInvoke() => CancelInvoke(null);
@@ -51,8 +42,6 @@ namespace UnityEngine
 			foreach (Engine.Invocation i in Engine.invokes) if (!i.done && i.owner == this && (methodName == null || i.method == methodName)) return true;
 			return false;
 		}
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
@@ -71,7 +60,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal int waitFrame;

@@ -44,20 +44,16 @@ namespace UnityEngine
 			if (obj != null) Engine.destroyQueue.Add(new KeyValuePair<Object, double>(obj, Engine.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.dontDestroy = true;
 		}
 
-		public static Object Instantiate(Object original) => Clone(original, null, null, false);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation, false);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, null, null, true, parent);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, false);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation, false);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, null, null, true, parent);
+		public static Object Instantiate(Object original) => Clone(original, null, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
@@ -80,7 +76,7 @@ namespace UnityEngine
 
 		// ---- Instantiate: clones the game object hierarchy, then points references inside it at the copies.
 
-		private static Object Clone(Object original, Vector3? position, Quaternion? rotation, bool hasParent, Transform parent = null)
+		private static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -100,16 +96,8 @@ namespace UnityEngine
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
 			}
 			root.name = source.name + "(Clone)";
-			Transform t = root.transform;
-			if (hasParent)
-			{
-				t.SetParent(parent, false);
-			}
-			else
-			{
-				t.localPosition = position ?? source.transform.position;
-				t.localRotation = rotation ?? source.transform.rotation;
-			}
+			root.transform.localPosition = position ?? source.transform.position;
+			root.transform.localRotation = rotation ?? source.transform.rotation;
 			if (!Engine.loading && root.activeInHierarchy) Engine.Activate(root);
 			return (Object)map[original];
 		}

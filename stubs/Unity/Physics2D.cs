@@ -276,9 +276,6 @@ namespace UnityEngine
 	public struct ContactPoint2D
 	{
 		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 	}
 
 	/// <summary>What a collider (otherCollider) hit: the other collider, its body, and where.</summary>
@@ -289,17 +286,13 @@ namespace UnityEngine
 			collider = other;
 			otherCollider = self;
 			rigidbody = other.attachedRigidbody;
-			otherRigidbody = self.attachedRigidbody;
-			contacts = new[] { new ContactPoint2D { point = point, normal = (self.Center - other.Center).normalized, collider = other, otherCollider = self } };
-			relativeVelocity = (rigidbody != null ? rigidbody.velocity : Vector2.zero) - (otherRigidbody != null ? otherRigidbody.velocity : Vector2.zero);
+			contacts = new[] { new ContactPoint2D { point = point } };
 		}
 
 		public Collider2D collider { get; }
 		public Collider2D otherCollider { get; }
 		public Rigidbody2D rigidbody { get; }
-		public Rigidbody2D otherRigidbody { get; }
 		public ContactPoint2D[] contacts { get; }
-		public Vector2 relativeVelocity { get; }
 		public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
 		public GameObject gameObject => transform.gameObject;
 	}

@@ -54,8 +54,6 @@ namespace UnityEngine
 			colors = new Color[0];
 		}
 
-		public void RecalculateBounds() { }
-
 		internal Mesh Copy() => new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), triangles = (int[])triangles.Clone(), uv = (Vector2[])uv.Clone(), colors = (Color[])colors.Clone() };
 	}
 

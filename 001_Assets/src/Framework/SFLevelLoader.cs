@@ -37,13 +37,15 @@ public class SFLevelLoader : SFSingleton<SFLevelLoader>
 		}
 
 		_loaded += loaded;
+		// Kept here, since ResetState may forget the load before this resumes.
+		AsyncOperation operation = _operation;
 		SFProgressBar progressBar = FindObjectOfType<SFProgressBar>();
-		while (!_operation.isDone)
+		while (!operation.isDone)
 		{
 			// The bar takes tenths of a percent.
 			if (progressBar != null)
 			{
-				progressBar.SetProgress(Mathf.RoundToInt(_operation.progress * 1000f));
+				progressBar.SetProgress(Mathf.RoundToInt(operation.progress * 1000f));
 			}
 			yield return null;
 		}

@@ -188,14 +188,22 @@ public class SFShopManager : MonoBehaviour
 		_itemUnequipped += handler;
 	}
 
+	// A manager that the host forgets without OnDisable stays subscribed; once destroyed it
+	// forwards nothing.
 	private void OnCurrencyBalanceChanged(VirtualCurrency currency, int balance, int amountAdded)
 	{
-		_balanceChanged?.Invoke(currency.ItemId, balance, amountAdded);
+		if (this != null)
+		{
+			_balanceChanged?.Invoke(currency.ItemId, balance, amountAdded);
+		}
 	}
 
 	private void OnGoodBalanceChanged(VirtualGood good, int balance, int amountAdded)
 	{
-		_goodBalanceChanged?.Invoke(good.ItemId, amountAdded);
+		if (this != null)
+		{
+			_goodBalanceChanged?.Invoke(good.ItemId, amountAdded);
+		}
 	}
 
 	private void OnItemPurchased(PurchasableVirtualItem item)
@@ -215,7 +223,7 @@ public class SFShopManager : MonoBehaviour
 
 	private void Notify(Action<SFShopItem> handlers, VirtualItem item)
 	{
-		SFShopItem shopItem = GetShopItem(item.ItemId);
+		SFShopItem shopItem = this != null ? GetShopItem(item.ItemId) : null;
 		if (handlers != null && shopItem != null)
 		{
 			handlers(shopItem);
