@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -63,6 +64,10 @@ public static class Program
 					EngineHost.Drag(Find(argument), new Vector2(0, Number(words[2])));
 					EngineHost.Step();
 					return "dragged " + argument;
+				case "orient":
+					EngineHost.DeviceOrientation = (DeviceOrientation)Enum.Parse(typeof(DeviceOrientation), argument, true);
+					EngineHost.Step();
+					return "screen " + Screen.orientation;
 				case "install":
 					InstalledApps.Install(argument);
 					return "installed " + argument;
@@ -155,7 +160,7 @@ public static class Program
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder();
-		text.AppendLine("scene: " + Application.loadedLevelName + "  time: " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "  timeScale: " + Time.timeScale);
+		text.AppendLine("scene: " + Application.loadedLevelName + "  screen: " + Screen.orientation + "  time: " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "  timeScale: " + Time.timeScale);
 		SFScreenSelection screens = UnityEngine.Object.FindObjectOfType<SFScreenSelection>();
 		if (screens != null)
 		{
@@ -165,6 +170,14 @@ public static class Program
 		text.AppendLine("texts: " + string.Join(" | ", EngineHost.AllObjects().Where(o => o.activeInHierarchy)
 			.Select(o => o.GetComponent<Text>()).Where(t => t != null && t.enabled && !string.IsNullOrEmpty(t.text))
 			.Select(t => t.name + "=" + t.text.Replace("\n", " "))));
+		SFAudioMixer mixer = UnityEngine.Object.FindObjectOfType<SFAudioMixer>();
+		float music = 0, sound = 0;
+		if (mixer != null && mixer.audioMixer.GetFloat("MusicVolume", out music) && mixer.audioMixer.GetFloat("SoundVolume", out sound))
+		{
+			text.AppendLine("mixer: music=" + music + " sound=" + sound);
+		}
+		text.AppendLine("playing: " + string.Join(", ", EngineHost.AllObjects().Where(o => o.activeInHierarchy)
+			.SelectMany(o => o.GetComponents<AudioSource>()).Where(a => a.isPlaying).Select(a => a.name + "=" + a.clip.name)));
 		text.AppendLine(string.Format(CultureInfo.InvariantCulture, "round: started={0} lives={1}/{2} stamina={3:0} timer={4} coins={5} best={6}",
 			@global.started, @global.lives, @global.maxlives, @global.stamina, @global.timer, @global.coins, @global.GetBestTime()));
 		if (scr_player.pref_player)
@@ -184,7 +197,8 @@ public static class Program
 				.Select(a => a.GetId() + " " + a.GetProgression())));
 			text.AppendLine("pending: " + string.Join(" | ", SFBaitAchievementsManager.Instance.GetPendingCompletedAchievements().Select(a => a.GetId())));
 		}
-		text.Append("statistics: " + string.Join(" | ", SFStatisticsManager.GetInstance().Records));
+		SFStatisticsManager statistics = UnityEngine.Object.FindObjectOfType<SFStatisticsManager>();
+		text.Append("statistics: " + (statistics == null ? "" : string.Join(" | ", statistics.Records)));
 		return text.ToString();
 	}
 
@@ -198,14 +212,20 @@ public static class Program
 		foreach (Component component in target.GetComponents<Component>())
 		{
 			text.AppendLine("  " + component.GetType().Name);
-			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			IEnumerable<MemberInfo> members = component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance);
+			if (component.GetType().Assembly == typeof(GameObject).Assembly)
 			{
-				object value = field.GetValue(component);
+				members = component.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+					.Where(p => p.DeclaringType != typeof(Component) && p.DeclaringType != typeof(UnityEngine.Object) && p.GetIndexParameters().Length == 0);
+			}
+			foreach (MemberInfo member in members)
+			{
+				object value = member is FieldInfo field ? field.GetValue(component) : ((PropertyInfo)member).GetValue(component);
 				if (value is UnityEngine.Object unityObject)
 				{
 					value = unityObject ? unityObject.name : "null";
 				}
-				text.AppendLine("    " + field.Name + " = " + value);
+				text.AppendLine("    " + member.Name + " = " + value);
 			}
 		}
 		return text.ToString().TrimEnd();

@@ -183,7 +183,9 @@ public static class Scenes
 	private static void BuildSplash()
 	{
 		GameObject logo = Root("Logo");
-		logo.AddComponent<AudioSource>();
+		AudioSource music = logo.AddComponent<AudioSource>();
+		music.clip = Blank<AudioClip>("LogoMusic");
+		music.playOnAwake = false;
 		logo.AddComponent<Animator>();
 		Fill(logo.AddComponent<SFLogo>());
 
@@ -461,17 +463,17 @@ public static class Scenes
 
 		// The rope hangs from a fixed top; the player swings on it.
 		GameObject rope = Child(game, "Rope");
-		Rigidbody2D ropeTop = Child(rope, "RopeTop", 0, 1).AddComponent<Rigidbody2D>();
+		Rigidbody2D ropeTop = Child(rope, "RopeTop", 0, 0).AddComponent<Rigidbody2D>();
 		ropeTop.isKinematic = true;
 		ropeTop.gameObject.AddComponent<scr_nullcollision>();
-		GameObject constraint = Child(rope, "constraint", 0, 1);
+		GameObject constraint = Child(rope, "constraint", 0, 0);
 		system.rope_parent = rope.transform;
 
-		GameObject playerObject = Child(game, "Player", 0, -4f);
+		GameObject playerObject = Child(game, "Player", 0, -5f);
 		playerObject.layer = 9;
 		Rigidbody2D body = playerObject.AddComponent<Rigidbody2D>();
-		body.mass = 10;
-		playerObject.AddComponent<CircleCollider2D>().radius = 0.6f;
+		body.mass = 40;
+		playerObject.AddComponent<CircleCollider2D>().radius = 1f;
 		HingeJoint2D hinge = playerObject.AddComponent<HingeJoint2D>();
 		hinge.connectedBody = ropeTop;
 		hinge.anchor = new Vector2(0, 5);
