@@ -286,8 +286,8 @@ public static class Scenes
 
 	private static void BuildOffers(SFOfferManager offers)
 	{
-		offers.Offers.Add(new SFOffer { Id = "com.example.puzzle", Title = "Puzzle Island", Description = "Install and open it", Url = "https://apps.example/puzzle", RewardCoins = 50 });
-		offers.Offers.Add(new SFOffer { Id = "com.example.racer", Title = "Turbo Racer", Description = "Install and open it", Url = "https://apps.example/racer", RewardCoins = 80 });
+		offers.Offers.Add(new SFOffer { Id = "com.example.puzzle", Title = "Puzzles", Description = "Install and open it", Url = "https://apps.example/puzzle", RewardCoins = 50 });
+		offers.Offers.Add(new SFOffer { Id = "com.example.racer", Title = "Racer", Description = "Install and open it", Url = "https://apps.example/racer", RewardCoins = 80 });
 	}
 
 	/// <summary>
@@ -380,7 +380,10 @@ public static class Scenes
 		Button(pause, "ResetAllButton", screens.OnResetAllClicked);
 		screens.QuitConfirmationAchievementsPanels = Enumerable.Range(0, 3).Select(i => MissionPanel(pause, "pausePanel " + i)).ToArray();
 
+		// The box closes when tapped; its OK button shows only where a message asks for it.
 		GameObject box = Hidden(canvas, "GenericMessageBox");
+		box.AddComponent<Image>();
+		box.AddComponent<Button>().onClick.AddListener(() => screens.OnGenericOkPressed(true));
 		Label(box, "Message");
 		Add<AudioSource>(box, "MessageSound");
 		screens.GenericMessageBoxOkButton = Button(box, "OkButton", () => screens.OnGenericOkPressed(true)).gameObject;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows one offer; its child button reports clicks to ClickHandler.
+/// Shows one offer; its button (wired to OnOfferButtonClicked) reports clicks to ClickHandler.
 /// </summary>
 public class SFOfferElement : MonoBehaviour
 {
@@ -18,19 +18,6 @@ public class SFOfferElement : MonoBehaviour
 	public Action<SFOfferElement> ClickHandler;
 
 	private SFOffer _offer;
-
-	/// <summary>
-	/// The child button is hooked up here rather than in the scene, so copies made by SFOfferList
-	/// report themselves.
-	/// </summary>
-	private void Start()
-	{
-		Button button = GetComponentInChildren<Button>();
-		if (button != null)
-		{
-			button.onClick.AddListener(OnOfferButtonClicked);
-		}
-	}
 
 	public void SetOffer(SFOffer offer)
 	{

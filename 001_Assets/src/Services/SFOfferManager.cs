@@ -69,6 +69,13 @@ public class SFOfferManager : MonoBehaviour
 			return;
 		}
 
+		SFShopManager shopManager = FindObjectOfType<SFShopManager>();
+		if (shopManager == null)
+		{
+			SFDebug.LogError("No shop to give offer coins to");
+			return;
+		}
+
 		int coins = 0;
 		List<string> titles = new List<string>();
 		foreach (SFOffer offer in Offers.ToArray())
@@ -90,16 +97,7 @@ public class SFOfferManager : MonoBehaviour
 			return;
 		}
 
-		SFShopManager shopManager = FindObjectOfType<SFShopManager>();
-		if (shopManager != null)
-		{
-			shopManager.AddCoins(coins, false);
-		}
-		else
-		{
-			SFDebug.LogError("No shop to give the offer coins to");
-		}
-
+		shopManager.AddCoins(coins, false);
 		string message = "You earned " + coins + " coins for installing " + string.Join(", ", titles.ToArray()) + "!";
 		SFDebug.Log(message);
 		if (ShowMessageBox != null)
