@@ -255,6 +255,7 @@ public static class Scenes
 
 		SFShopCategory hats = Add<SFShopCategory>(shop, "Hats");
 		Apparel(hats.gameObject, "hat_cap", "Cap", SFBaitApparelItem.EBaitApparelItemType.Hat, "cap");
+		Apparel(hats.gameObject, "hat_crown", "Crown", SFBaitApparelItem.EBaitApparelItemType.Hat, "crown");
 		SFShopCategory costumes = Add<SFShopCategory>(shop, "Costumes");
 		Apparel(costumes.gameObject, "costume_pirate", "Pirate", SFBaitApparelItem.EBaitApparelItemType.Costume, "pirate");
 		SFShopCategory shoes = Add<SFShopCategory>(shop, "Shoes");

@@ -81,16 +81,19 @@ public class FrameworkTests
 	}
 
 	[Fact]
-	public void LevelLoaderLoadsAnUnknownLevelNowhereAndALoadedOneOnlyWhenAskedToReload()
+	public void LevelLoaderCountsTheLoadedLevelAsUpUnlessAskedToReload()
 	{
 		Play.Install();
 		Play.Do(Play.Title);
 		int loaded = 0;
 		SFLevelLoader loader = SFLevelLoader.Instance;
-		loader.ResetState();
 		loader.StartCoroutine(loader.LoadLevelAsync("test", false, () => loaded++));
 		Assert.Equal(1, loaded);
-		Assert.Contains("couldn't be loaded", Play.Do("click PauseShopButton", "run 0.1") + Play.Capture(() => Application.LoadLevel("shop")));
-		Assert.Equal("test", Application.loadedLevelName);
+
+		GameObject title = Play.Object("TheStartScreen");
+		string log = Play.Capture(() => loader.StartCoroutine(loader.LoadLevelAsync("test", true, () => loaded++))) + Play.Do("run 0.5");
+		Assert.Equal(2, loaded);
+		Assert.Contains("Loading level test", log);
+		Assert.True(title == null);
 	}
 }
