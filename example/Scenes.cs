@@ -477,7 +477,7 @@ public static class Scenes
 		playerObject.layer = 9;
 		Rigidbody2D body = playerObject.AddComponent<Rigidbody2D>();
 		body.mass = 40;
-		playerObject.AddComponent<CircleCollider2D>().radius = 1f;
+		playerObject.AddComponent<CircleCollider2D>().radius = 0.7f;
 		HingeJoint2D hinge = playerObject.AddComponent<HingeJoint2D>();
 		hinge.connectedBody = ropeTop;
 		hinge.anchor = new Vector2(0, 5);
@@ -609,7 +609,7 @@ public static class Scenes
 		GameObject fish = Prefab(name);
 		fish.layer = 10;
 		fish.AddComponent<Rigidbody2D>();
-		fish.AddComponent<CircleCollider2D>().radius = big ? 0.8f : 0.4f;
+		fish.AddComponent<CircleCollider2D>().radius = big ? 0.8f : 0.3f;
 		fish.AddComponent<AudioSource>();
 		scr_shark shark = fish.AddComponent<scr_shark>();
 		shark.canfly = canFly;
@@ -620,7 +620,7 @@ public static class Scenes
 		shark.sprites = Enumerable.Range(0, 3).Select(i => Add<SpriteRenderer>(shark.gfx.gameObject, "sprite" + i)).ToArray();
 		shark.colors = new[] { Color.red, new Color(0.2f, 0.4f, 1f), new Color(0.9f, 0.5f, 0.9f) };
 		// The snout's push collider: touching with it is a bump, not a bite.
-		CircleCollider2D push = Child(fish, "push", -0.4f, 0).AddComponent<CircleCollider2D>();
+		CircleCollider2D push = Child(fish, "push", -0.45f, 0).AddComponent<CircleCollider2D>();
 		push.radius = 0.15f;
 		push.gameObject.layer = 10;
 		shark.push_collider = push;

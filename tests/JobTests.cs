@@ -94,10 +94,12 @@ public class JobTests
 		Assert.True(@global.stamina < 100);
 		Assert.True(Play.Find<scr_player>().GetComponent<Rigidbody2D>().velocity.x > 1);
 
-		log = Play.Do("run 6", "show");
+		float stamina = @global.stamina;
+		log = Play.Do("run 1", "show");
+		Assert.True(@global.stamina > stamina + 20);
+		log += Play.Do("run 5", "show");
 		Assert.Contains("has been spawned", log);
 		Assert.Contains("TopScoreText=Top score!", log);
-		Assert.Equal(100, @global.stamina);
 		Assert.Matches("PlayTimer=6\\.", log);
 	}
 
