@@ -112,12 +112,14 @@ public class JobTests
 		Play.Do("hold D 0.2");
 		Assert.True(Play.Until(() => player.Fish.Count > 0 && @global.lives > 0));
 		int lives = @global.lives;
+		StoreInventory.TakeItem("fish_shake", 4);
 
 		string log = Play.Do("click FishShakeButton", "show", "click FishShakeButton");
 		Assert.Equal(lives + 1, @global.lives);
-		Assert.Contains("fish_shake=4", log);
-		Assert.Contains("FishShakeCount=4", log);
+		Assert.Equal(0, StoreInventory.GetItemBalance("fish_shake"));
+		Assert.Contains("FishShakeCount=0", log);
 		Assert.Contains("button FishShakeButton is not interactable", log);
+		Assert.True(Play.Find<SFTipManager>().ForceFishFryTip);
 	}
 
 	[Fact]
@@ -155,6 +157,7 @@ public class JobTests
 		}
 
 		Assert.Equal(coins + pending.Sum(a => a.GetReward().GetQuantity()), StoreInventory.GetItemBalance("coins"));
+		Assert.Contains("Music=snd_lose", Play.Do("run 1.5", "show"));
 		Assert.Contains("pending: \n", log.Replace("\r", ""));
 		Assert.Contains("missions: ", log);
 		Assert.Contains("bites_3", log);
@@ -171,6 +174,7 @@ public class JobTests
 		string log = Play.Do("click ShopButton", "event Fader 1", "click StoreShopButton", "run 2",
 			"click FishShake/ShopBuyButton", "click Cap/ShopBuyButton", "click Cap/ShopEquipButton", "show");
 		Assert.Contains("fish_shake=6", log);
+		Assert.Contains("FishFryCount=6", Play.Do("run 1", "show"));
 		Assert.Contains("hat_cap=1 (equipped)", log);
 		Assert.Equal("cap(Clone)", Play.Find<SFPaperdoll>().GetEquipedHat().name);
 		Color page = Play.Object("Background").GetComponent<MeshRenderer>().sharedMaterial.GetColor("_Color");
