@@ -638,6 +638,7 @@ public static class Scenes
 		SFBaitStore store = storeObject.AddComponent<SFBaitStore>();
 		store.MainCamera = Child(storeObject, "StoreCamera", 0, 0).AddComponent<Camera>();
 		store.MainCamera.transform.localPosition = new Vector3(0, 0, -10);
+		store.MainCamera.gameObject.tag = "MainCamera";
 		store.Background = Child(storeObject, "Background").AddComponent<MeshRenderer>();
 		store.Background.sharedMaterial = new Material();
 		store.CoinTextFields = new[] { Label(storeObject, "StoreCoins") };
