@@ -16,7 +16,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public AudioMixerGroup outputAudioMixerGroup { get; set; }
 		[field: NonSerialized] public bool isPlaying { get; private set; }
@@ -51,14 +50,11 @@ namespace UnityEngine.Audio
 		{
 			AudioMixerGroup[] found = _groups.Where(g => g.name.Contains(subPath)).ToArray();
 			if (found.Length > 0) return found;
-			AudioMixerGroup group = new AudioMixerGroup { name = subPath, audioMixer = this };
+			AudioMixerGroup group = new AudioMixerGroup { name = subPath };
 			_groups.Add(group);
 			return new[] { group };
 		}
 	}
 
-	public class AudioMixerGroup : Object
-	{
-		public AudioMixer audioMixer { get; internal set; }
-	}
+	public class AudioMixerGroup : Object { }
 }

@@ -2,7 +2,6 @@
 // nothing drawn or heard. Not the engine. Positions are kept plain: a world position is the
 // parent's world position plus the local position (rotation and scale do not move children).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,15 +13,11 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
 		public bool CompareTag(string tag) => go.CompareTag(tag);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -48,7 +43,7 @@ namespace UnityEngine
 		internal virtual void OnEngineDisable() { }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform parentField;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -62,14 +57,11 @@ namespace UnityEngine
 			get => parentField == null ? _localPosition : parentField.position + _localPosition;
 			set => _localPosition = parentField == null ? value : value - parentField.position;
 		}
-		public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
 		public Quaternion rotation
 		{
 			get => parentField == null ? _localRotation : parentField.rotation * _localRotation;
 			set => _localRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 		public Vector3 localScale { get => _localScale; set => _localScale = value; }
 		public Vector3 lossyScale => parentField == null ? _localScale : Vector3.Scale(parentField.lossyScale, _localScale);
 
@@ -113,9 +105,7 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
-		public Vector3 TransformPoint(Vector3 p) => position + p;
 		public Vector3 InverseTransformPoint(Vector3 p) => p - position;
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		internal virtual void CopyLocalTo(Transform t)
 		{

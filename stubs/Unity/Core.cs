@@ -10,15 +10,14 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+		Return = 13, Escape = 27, Space = 32,
 		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
 		RightShift = 303, LeftShift, RightControl, LeftControl
 	}
 
 	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight }
 
 	public static class SleepTimeout
 	{
@@ -33,8 +32,6 @@ namespace UnityEngine
 		public static string loadedLevelName => Engine.loadedLevelName;
 		public static bool isWebPlayer => false;
 		public static string bundleIdentifier => "com.example.app";
-		public static string persistentDataPath => EngineHost.DataPath;
-		public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
 		public static void LoadLevel(int index) { if (Check(index, "")) Engine.pendingLoad = index; }
 		public static void LoadLevel(string name) { int i = Index(name); if (Check(i, name)) Engine.pendingLoad = i; }
@@ -56,12 +53,8 @@ namespace UnityEngine
 			return false;
 		}
 
-		/// <summary>Prints and sets EngineHost.QuitRequested; nothing else stops (as in the editor).</summary>
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			EngineHost.QuitRequested = true;
-		}
+		/// <summary>Prints; nothing stops (as in the editor).</summary>
+		public static void Quit() => Debug.Log("Application.Quit");
 
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 		public static void ExternalEval(string script) => Debug.Log("Application.ExternalEval: " + script);
@@ -77,10 +70,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get => _timeScale; set => _timeScale = Math.Max(0, value); }
 		public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
-		public static float unscaledTime => (float)Engine.unscaledTime;
-		/// <summary>The host's frames times FrameTime, not the wall clock, so runs repeat.</summary>
-		public static float realtimeSinceStartup => (float)Engine.unscaledTime;
-		public static int frameCount => Engine.frameCount;
 	}
 
 	/// <summary>Keys and orientation are set by the host (EngineHost.SetKey, EngineHost.DeviceOrientation).</summary>
@@ -88,13 +77,11 @@ namespace UnityEngine
 	{
 		public static bool GetKey(KeyCode key) => Engine.held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => Engine.down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => Engine.up.Contains(key);
 		public static DeviceOrientation deviceOrientation => EngineHost.DeviceOrientation;
 	}
 
 	public static class Screen
 	{
-		public static int width => 1280;
 		public static int height => 720;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
@@ -105,7 +92,6 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild => true;
 		public static void Log(object message) => Write(message);
-		public static void LogWarning(object message) => Write(message);
 		public static void LogError(object message) => Write(message);
 		private static void Write(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
 	}
@@ -144,7 +130,6 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
 		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
 		public static void DeleteAll() { Data.Clear(); Save(); }
 
 		private static void Set(string key, object value)

@@ -12,7 +12,7 @@ namespace UnityEngine
 	/// <summary>
 	/// What the host does in Unity's place. A frame (Step): Start for scripts that have not started,
 	/// FixedUpdate and a physics step per 0.02 s of game time passed, Update, coroutines, Invoke'd
-	/// calls, LateUpdate, then the end of the frame: WaitForEndOfFrame coroutines, Destroy, level load.
+	/// calls, LateUpdate, then the end of the frame: Destroy, level load.
 	/// </summary>
 	public static class EngineHost
 	{
@@ -22,7 +22,7 @@ namespace UnityEngine
 		/// <summary>Unscaled seconds per frame.</summary>
 		public static float FrameTime { get; set; } = 1 / 60f;
 
-		/// <summary>Folder of PlayerPrefs.txt; also Application.persistentDataPath.</summary>
+		/// <summary>Folder of PlayerPrefs.txt.</summary>
 		public static string DataPath
 		{
 			get => _dataPath;
@@ -31,15 +31,19 @@ namespace UnityEngine
 
 		public static DeviceOrientation DeviceOrientation { get; set; }
 
-		/// <summary>Set when the game called Application.Quit (cleared by Reset).</summary>
-		public static bool QuitRequested { get; internal set; }
-
 		/// <summary>
-		/// Forgets every object (no OnDisable/OnDestroy is sent), the scenes, time, keys, coroutines,
-		/// invokes and pending loads; reseeds Random. Saved prefs stay.
+		/// Forgets every object (OnDisable is sent, as when the program ends, but no OnDestroy), the
+		/// scenes, time, keys, coroutines, invokes and pending loads; reseeds Random. Saved prefs stay.
 		/// </summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in Engine.objects.ToArray())
+			{
+				foreach (Component c in go.components.ToArray())
+				{
+					if (c is Behaviour b) Engine.Disable(b);
+				}
+			}
 			foreach (GameObject go in Engine.objects)
 			{
 				go.destroyed = true;
@@ -54,12 +58,12 @@ namespace UnityEngine
 			Engine.scenes.Clear();
 			Engine.pendingLoad = -1;
 			Engine.loading = Engine.inFixed = false;
-			Engine.time = Engine.fixedTime = Engine.unscaledTime = 0;
+			Engine.time = Engine.fixedTime = 0;
 			Engine.deltaTime = Engine.unscaledDeltaTime = 0;
 			Engine.frameCount = 0;
 			Engine.loadedLevel = 0;
 			Engine.loadedLevelName = "";
-			Engine.held.Clear(); Engine.downNext.Clear(); Engine.upNext.Clear(); Engine.down.Clear(); Engine.up.Clear();
+			Engine.held.Clear(); Engine.downNext.Clear(); Engine.down.Clear();
 			Time.timeScale = 1;
 			Time.fixedDeltaTime = 0.02f;
 			Random.InitState(Random.DefaultSeed);
@@ -68,7 +72,6 @@ namespace UnityEngine
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
 			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			DeviceOrientation = DeviceOrientation.Unknown;
-			QuitRequested = false;
 			_pressPosition = Vector2.zero;
 		}
 
@@ -88,11 +91,11 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Engine.Frame();
 		}
 
-		/// <summary>GetKey is true while held; GetKeyDown (GetKeyUp) in the first frame after it went down (up).</summary>
+		/// <summary>GetKey is true while held; GetKeyDown in the first frame after it went down.</summary>
 		public static void SetKey(KeyCode key, bool held)
 		{
 			if (held && Engine.held.Add(key)) Engine.downNext.Add(key);
-			else if (!held && Engine.held.Remove(key)) Engine.upNext.Add(key);
+			else if (!held) Engine.held.Remove(key);
 		}
 
 		// Pointer events: go to the first object from target up through its parents that has an
@@ -125,7 +128,6 @@ namespace UnityEngine
 			data.pressPosition = _pressPosition = data.position;
 			Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
 			data.position += delta;
-			data.delta = delta;
 			Execute<IDragHandler>(target, h => h.OnDrag(data));
 			Execute<IEndDragHandler>(target, h => h.OnEndDrag(data));
 		}
@@ -140,7 +142,7 @@ namespace UnityEngine
 		/// <summary>Every live game object, active or not, in creation order.</summary>
 		public static GameObject[] AllObjects() => Engine.objects.Where(o => !o.destroyed).ToArray();
 
-		private static PointerEventData Data(GameObject target) => new PointerEventData(EventSystem.current)
+		private static PointerEventData Data(GameObject target) => new PointerEventData
 		{
 			position = target.transform.position,
 			pressPosition = _pressPosition,
@@ -181,26 +183,24 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		internal static readonly List<AsyncOperation> asyncOps = new List<AsyncOperation>();
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), downNext = new HashSet<KeyCode>(), upNext = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), downNext = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		internal static int pendingLoad = -1, frameCount, loadedLevel;
 		internal static string loadedLevelName = "";
 		internal static bool loading, inFixed;
-		internal static double time, fixedTime, unscaledTime;
+		internal static double time, fixedTime;
 		internal static float deltaTime, unscaledDeltaTime;
 
 		internal static void Frame()
 		{
 			frameCount++;
 			unscaledDeltaTime = EngineHost.FrameTime;
-			unscaledTime += unscaledDeltaTime;
 			deltaTime = unscaledDeltaTime * Time.timeScale;
 			time += deltaTime;
 			down.Clear(); down.UnionWith(downNext); downNext.Clear();
-			up.Clear(); up.UnionWith(upNext); upNext.Clear();
 			foreach (AsyncOperation op in asyncOps.ToArray())
 			{
 				if (op.progress < 0.9f) op.progress = Math.Min(0.9f, op.progress + 0.3f);
-				else if (op.allowSceneActivation) { op.progress = 1; op.isDone = true; asyncOps.Remove(op); pendingLoad = op.scene; }
+				else { op.progress = 1; op.isDone = true; asyncOps.Remove(op); pendingLoad = op.scene; }
 			}
 
 			RunStarts();
@@ -217,10 +217,9 @@ namespace UnityEngine
 			}
 			RunStarts();
 			Broadcast("Update");
-			RunCoroutines(false);
+			RunCoroutines();
 			RunInvokes();
 			Broadcast("LateUpdate");
-			RunCoroutines(true);
 
 			for (int pass = 0; pass < 10; pass++)
 			{
@@ -236,7 +235,6 @@ namespace UnityEngine
 				LoadScene(scene);
 			}
 			down.Clear();
-			up.Clear();
 			objects.RemoveAll(o => o.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
 			coroutines.RemoveAll(c => c.done);
@@ -440,7 +438,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, routine = routine };
+			Coroutine co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Advance(co);
@@ -460,25 +458,22 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.wait = y;
 				co.waitFrame = frameCount;
-				co.waitUntil = y is WaitForSeconds w ? time + w.seconds : 0;
 				return;
 			}
 			co.done = true;
 		}
 
-		/// <summary>null and others: next frame; WaitForSeconds: game time; AsyncOperation: isDone; Coroutine: when it ends.</summary>
-		private static void RunCoroutines(bool endOfFrame)
+		/// <summary>null and others: next frame; AsyncOperation: isDone; Coroutine: when it ends.</summary>
+		private static void RunCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
 				if (co.done) continue;
 				if (co.owner.destroyed || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
 				object w = co.wait;
-				bool ready = w is WaitForEndOfFrame ? endOfFrame
-					: !endOfFrame && (w is WaitForSeconds ? frameCount > co.waitFrame && time + 1e-7 >= co.waitUntil
-					: w is AsyncOperation op ? op.isDone
+				bool ready = w is AsyncOperation op ? op.isDone
 					: w is Coroutine other ? other.done
-					: frameCount > co.waitFrame);
+					: frameCount > co.waitFrame;
 				if (ready) Advance(co);
 			}
 		}

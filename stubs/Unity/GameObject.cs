@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
 	public sealed class GameObject : Object
 	{
 		/// <summary>The Transform is always the first component.</summary>
@@ -21,11 +19,6 @@ namespace UnityEngine
 			this.name = name;
 			Attach(new Transform());
 			Engine.objects.Add(this);
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		internal static GameObject Make(string name, Type transformType)
@@ -73,10 +66,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-				{
-					if (req != null && GetComponent(req) == null) AddComponent(req);
-				}
+				if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			}
 			if (type.IsAbstract)
 			{
@@ -142,16 +132,6 @@ namespace UnityEngine
 				if (found != null) return found;
 			}
 			return default(T);
-		}
-
-		/// <summary>Calls the method on every script of an active object (disabled ones too).</summary>
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
 		}
 
 		/// <summary>An active object by name, or by path from a root ("a/b").</summary>

@@ -50,13 +50,10 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.dontDestroy = true;
 		}
 
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 		public static Object FindObjectOfType(Type type) { Object[] all = Find(type, true); return all.Length > 0 ? all[0] : null; }
 		public static Object[] FindObjectsOfType(Type type) => Find(type, false);
 
@@ -97,7 +94,7 @@ namespace UnityEngine
 			}
 			root.name = source.name + "(Clone)";
 			root.transform.localPosition = position ?? source.transform.position;
-			root.transform.localRotation = rotation ?? source.transform.rotation;
+			root.transform.rotation = rotation ?? source.transform.rotation;
 			if (!Engine.loading && root.activeInHierarchy) Engine.Activate(root);
 			return (Object)map[original];
 		}
@@ -169,17 +166,12 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
 	/// <summary>AddComponent adds the required components first, as Unity does.</summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		/// <summary>The layer collision matrix (Unity's project settings): ignored pairs never touch.</summary>
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { Ignored[layer1, layer2] = Ignored[layer2, layer1] = ignore; }
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) => Ignored[layer1, layer2];
 
 		internal static void ResetState()
 		{
@@ -79,7 +78,7 @@ namespace UnityEngine
 					if (cb != null && !index.TryGetValue(cb, out ic)) continue;
 					float wa = a.isKinematic ? 0 : 1 / a.mass, wc = ic >= 0 && !cb.isKinematic ? 1 / cb.mass : 0;
 					if (wa + wc <= 0) continue;
-					Vector2 pivot = ic >= 0 ? pos[ic] + j.connectedAnchor : j.connectedAnchor;
+					Vector2 pivot = ic >= 0 ? pos[ic] : Vector2.zero;
 					Vector2 d = pos[ia] - pivot;
 					float len = d.magnitude;
 					if (len < 1e-6f) continue;
@@ -133,8 +132,8 @@ namespace UnityEngine
 				}
 				else
 				{
-					Send(a, "OnCollisionEnter2D", new Collision2D(a, b, point));
-					Send(b, "OnCollisionEnter2D", new Collision2D(b, a, point));
+					Send(a, "OnCollisionEnter2D", new Collision2D(b, point));
+					Send(b, "OnCollisionEnter2D", new Collision2D(a, point));
 				}
 			}
 		}
@@ -150,7 +149,7 @@ namespace UnityEngine
 		{
 			point = Vector2.zero;
 			if (!(a is CircleCollider2D ca) || !(b is CircleCollider2D cb)) return false;
-			Vector2 pa = ca.Center, pb = cb.Center;
+			Vector2 pa = ca.transform.position, pb = cb.transform.position;
 			float ra = ca.WorldRadius, rb = cb.WorldRadius, d = Vector2.Distance(pa, pb);
 			if (d >= ra + rb) return false;
 			point = d > 1e-6f ? pa + (pb - pa) / d * (ra - (ra + rb - d) / 2) : pa;
@@ -183,12 +182,6 @@ namespace UnityEngine
 		public Vector2 centerOfMass { get; set; }
 		[NonSerialized] internal Vector2 force;
 
-		public Vector2 position
-		{
-			get => transform.position;
-			set => transform.position = new Vector3(value.x, value.y, transform.position.z);
-		}
-
 		/// <summary>Force: over the next step; Impulse: into the velocity now. Ignored when kinematic.</summary>
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
@@ -203,7 +196,6 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
 
 		/// <summary>The body on this object or the nearest one above it.</summary>
 		public Rigidbody2D attachedRigidbody
@@ -221,15 +213,6 @@ namespace UnityEngine
 
 		/// <summary>Touching as of the last physics step.</summary>
 		public bool IsTouching(Collider2D collider) => collider != null && Physics2D.touching.Contains(Physics2D.Key(this, collider));
-
-		internal Vector2 Center
-		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				return (Vector2)transform.position + new Vector2(offset.x * s.x, offset.y * s.y);
-			}
-		}
 	}
 
 	public sealed class CircleCollider2D : Collider2D
@@ -256,11 +239,9 @@ namespace UnityEngine
 	{
 		/// <summary>The hinge point, relative to this body.</summary>
 		public Vector2 anchor { get; set; }
-		/// <summary>The hinge point relative to the connected body, or in world space without one.</summary>
-		public Vector2 connectedAnchor { get; set; }
 	}
 
-	/// <summary>Holds its body's centre |anchor| away from the connected point; limits are kept, not simulated.</summary>
+	/// <summary>Holds its body's centre |anchor| away from the connected body's centre (the world origin without one); limits are kept, not simulated.</summary>
 	public sealed class HingeJoint2D : AnchoredJoint2D
 	{
 		public bool useLimits { get; set; }
@@ -278,22 +259,19 @@ namespace UnityEngine
 		public Vector2 point { get; internal set; }
 	}
 
-	/// <summary>What a collider (otherCollider) hit: the other collider, its body, and where.</summary>
+	/// <summary>What a collider hit: the other collider, its body, and where.</summary>
 	public class Collision2D
 	{
-		internal Collision2D(Collider2D self, Collider2D other, Vector2 point)
+		internal Collision2D(Collider2D other, Vector2 point)
 		{
 			collider = other;
-			otherCollider = self;
 			rigidbody = other.attachedRigidbody;
 			contacts = new[] { new ContactPoint2D { point = point } };
 		}
 
 		public Collider2D collider { get; }
-		public Collider2D otherCollider { get; }
 		public Rigidbody2D rigidbody { get; }
 		public ContactPoint2D[] contacts { get; }
 		public Transform transform => rigidbody != null ? rigidbody.transform : collider.transform;
-		public GameObject gameObject => transform.gameObject;
 	}
 }

@@ -6,16 +6,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Texture : Object { }
 	public class Sprite : Object { }
 	public class AnimationClip : Object { }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold }
 
 	public class Font : Object
 	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
 		public void RequestCharactersInTexture(string characters, int size = 0, FontStyle style = FontStyle.Normal) { }
 	}
 
@@ -32,7 +29,6 @@ namespace UnityEngine
 			mainTextureOffset = source.mainTextureOffset;
 		}
 
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Vector2 mainTextureOffset { get; set; }
 		public void SetColor(string name, Color value) => _colors[name] = value;
 		/// <summary>White for a colour never set (the shaders' default).</summary>
@@ -43,18 +39,16 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
 
 		public void Clear()
 		{
 			vertices = new Vector3[0];
 			triangles = new int[0];
-			uv = new Vector2[0];
 			colors = new Color[0];
 		}
 
-		internal Mesh Copy() => new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), triangles = (int[])triangles.Clone(), uv = (Vector2[])uv.Clone(), colors = (Color[])colors.Clone() };
+		internal Mesh Copy() => new Mesh { name = name, vertices = (Vector3[])vertices.Clone(), triangles = (int[])triangles.Clone(), colors = (Color[])colors.Clone() };
 	}
 
 	public class MeshFilter : Component
@@ -102,7 +96,6 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
 	}
 
@@ -128,21 +121,15 @@ namespace UnityEngine
 		}
 	}
 
-	[RequireComponent(typeof(RectTransform))]
-	public class Canvas : Behaviour { }
-
-	/// <summary>Keeps the parameters set on it; lastTrigger and lastState tell the host what was asked last.</summary>
+	/// <summary>Keeps the parameters set on it.</summary>
 	public class Animator : Behaviour
 	{
 		[NonSerialized] private Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-		[field: NonSerialized] public string lastTrigger { get; private set; }
-		[field: NonSerialized] public string lastState { get; private set; }
 
-		public void SetTrigger(string name) { _bools[name] = true; lastTrigger = name; }
-		public void ResetTrigger(string name) => _bools[name] = false;
+		public void SetTrigger(string name) => _bools[name] = true;
 		public void SetBool(string name, bool value) => _bools[name] = value;
 		public bool GetBool(string name) => _bools.TryGetValue(name, out bool v) && v;
-		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => lastState = stateName;
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 	}
 
 	/// <summary>Starts stopped; Play and Stop act on the child systems too, as Unity's do by default.</summary>

@@ -14,7 +14,6 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		public string text { get; set; } = "";
-		public Font font { get; set; }
 	}
 
 	public class Image : Graphic
@@ -26,31 +25,17 @@ namespace UnityEngine.UI
 
 	public struct ColorBlock
 	{
-		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
 		public Color pressedColor { get; set; }
-		public Color disabledColor { get; set; }
-		public float colorMultiplier { get; set; }
-		public float fadeDuration { get; set; }
 
-		public static ColorBlock defaultColorBlock => new ColorBlock
-		{
-			normalColor = Color.white,
-			highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1),
-			pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1),
-			disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-			colorMultiplier = 1,
-			fadeDuration = 0.1f
-		};
+		public static ColorBlock defaultColorBlock => new ColorBlock { pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1) };
 	}
 
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
 		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-		/// <summary>When not set, the Graphic on the same object (as the editor sets it up).</summary>
-		public Graphic targetGraphic { get; set; }
-		public Image image { get => (targetGraphic != null ? targetGraphic : GetComponent<Graphic>()) as Image; set => targetGraphic = value; }
+		/// <summary>The Graphic on the same object (as the editor sets it up).</summary>
+		public Image image => GetComponent<Graphic>() as Image;
 		public virtual bool IsInteractable() => interactable;
 	}
 
@@ -72,7 +57,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		public RectTransform content { get; set; }
-		public Vector2 velocity { get; set; }
 
 		public float verticalNormalizedPosition
 		{

@@ -188,22 +188,14 @@ public class SFShopManager : MonoBehaviour
 		_itemUnequipped += handler;
 	}
 
-	// A manager that the host forgets without OnDisable stays subscribed; once destroyed it
-	// forwards nothing.
 	private void OnCurrencyBalanceChanged(VirtualCurrency currency, int balance, int amountAdded)
 	{
-		if (this != null)
-		{
-			_balanceChanged?.Invoke(currency.ItemId, balance, amountAdded);
-		}
+		_balanceChanged?.Invoke(currency.ItemId, balance, amountAdded);
 	}
 
 	private void OnGoodBalanceChanged(VirtualGood good, int balance, int amountAdded)
 	{
-		if (this != null)
-		{
-			_goodBalanceChanged?.Invoke(good.ItemId, amountAdded);
-		}
+		_goodBalanceChanged?.Invoke(good.ItemId, amountAdded);
 	}
 
 	private void OnItemPurchased(PurchasableVirtualItem item)
@@ -223,7 +215,7 @@ public class SFShopManager : MonoBehaviour
 
 	private void Notify(Action<SFShopItem> handlers, VirtualItem item)
 	{
-		SFShopItem shopItem = this != null ? GetShopItem(item.ItemId) : null;
+		SFShopItem shopItem = GetShopItem(item.ItemId);
 		if (handlers != null && shopItem != null)
 		{
 			handlers(shopItem);
