@@ -29,10 +29,10 @@ public class JobTests
 	public void TitleGoesToTheGameAndTheStoreAndGivesFishShakesOnce()
 	{
 		Play.Install();
-		string log = Play.Do(Play.Title.Concat(new[] { "click ShopButton", "event Fader 1", "show", "click StoreExitButton", "event Fader 1", "show" }).ToArray());
+		string log = Play.Do(Play.Title.Concat(new[] { "click ShopButton", "event Fader 1", "show" }).ToArray());
 		Assert.Contains("screens: TheShop", log);
 		Assert.Contains("fish_shake=5", log);
-		Assert.EndsWith("screens: TheStartScreen", log.Split("texts:")[^2].Trim().Split('\n').Last().Trim());
+		Assert.Contains("screens: TheStartScreen", Play.Do("click StoreExitButton", "event Fader 1", "show"));
 
 		log = Play.Do("click PlayButton", "event Fader 1", "run 0.5", "show");
 		Assert.Contains("screens: TheGame", log);
