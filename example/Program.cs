@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Assets.Common.Source.Achievements;
 using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.UI;

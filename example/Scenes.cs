@@ -221,8 +221,8 @@ public static class Scenes
 		screens.TheShop = store;
 		BuildTitle(canvas, screens);
 		BuildTips(canvas, tips, categories[1]);
-		scr_player player = BuildRound(game, screens);
-		SFBaitStore theStore = BuildStore(store, screens, categories, tips);
+		BuildRound(game, screens);
+		BuildStore(store, screens, categories, tips);
 		Fill(screens);
 		Fill(tips);
 	}
@@ -455,7 +455,7 @@ public static class Scenes
 	/// <summary>
 	/// The round: camera with the game system, the player on the rope, the fish, coins and the UI.
 	/// </summary>
-	private static scr_player BuildRound(GameObject game, SFScreenSelection screens)
+	private static void BuildRound(GameObject game, SFScreenSelection screens)
 	{
 		GameObject cameraObject = Child(game, "GameCamera", 0, -3.5f);
 		cameraObject.tag = "MainCamera";
@@ -551,7 +551,6 @@ public static class Scenes
 		screens.RightDirections = Child(ui, "RightDirections");
 		Fill(player);
 		Fill(system);
-		return player;
 	}
 
 	private static void BuildLoseScreen(GameObject ui, scr_system system, SFScreenSelection screens)
@@ -633,7 +632,7 @@ public static class Scenes
 	/// <summary>
 	/// The store: main, offers, shop and upgrade pages side by side, with its own camera.
 	/// </summary>
-	private static SFBaitStore BuildStore(GameObject storeObject, SFScreenSelection screens, SFShopCategory[] categories, SFTipManager tips)
+	private static void BuildStore(GameObject storeObject, SFScreenSelection screens, SFShopCategory[] categories, SFTipManager tips)
 	{
 		SFBaitStore store = storeObject.AddComponent<SFBaitStore>();
 		store.MainCamera = Child(storeObject, "StoreCamera", 0, 0).AddComponent<Camera>();
@@ -657,7 +656,7 @@ public static class Scenes
 		Button(store.MainPage.gameObject, "StoreExitButton", screens.OnGameButtonClicked);
 
 		store.ShopPage = Page(storeObject, "ShopPage", 20, new Color(0.9f, 0.6f, 0.2f));
-		SFShopList shopList = List(store.ShopPage.gameObject, "ShopList", store, "Shop", categories[0], categories[2], categories[3], categories[4]);
+		List(store.ShopPage.gameObject, "ShopList", store, "Shop", categories[0], categories[2], categories[3], categories[4]);
 		Button(store.ShopPage.gameObject, "ShopBackButton", store.OnBackButtonClicked);
 
 		store.UpgradePage = Page(storeObject, "UpgradePage", 40, new Color(0.3f, 0.8f, 0.3f));
@@ -682,7 +681,6 @@ public static class Scenes
 		screens.OffersPage = store.OffersPage.gameObject;
 		screens.GetMoreCoinsButtons = new[] { Button(storeObject, "StoreGetMoreCoinsButton", store.OnGetMoreCoinsClicked) };
 		Fill(store);
-		return store;
 	}
 
 	private static RectTransform CoinPack(GameObject list, string name, float height)
