@@ -16,6 +16,8 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
+		// "webplayer": started as the web player build.
+		EngineHost.WebPlayer = args.Contains("webplayer");
 		Scenes.Start();
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -223,6 +225,11 @@ public static class Program
 				if (value is UnityEngine.Object unityObject)
 				{
 					value = unityObject ? unityObject.name : "null";
+				}
+				if (value is IReadOnlyDictionary<string, bool> parameters)
+				{
+					text.Append(string.Concat(parameters.Select(p => "    " + p.Key + " = " + p.Value + Environment.NewLine)));
+					continue;
 				}
 				text.AppendLine("    " + member.Name + " = " + value);
 			}

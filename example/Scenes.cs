@@ -222,7 +222,7 @@ public static class Scenes
 		BuildTitle(canvas, screens);
 		BuildTips(canvas, tips, categories[1]);
 		BuildRound(game, screens);
-		BuildStore(store, screens, categories, tips);
+		BuildStore(store, canvas, screens, categories, tips);
 		Fill(screens);
 		Fill(tips);
 	}
@@ -287,8 +287,8 @@ public static class Scenes
 
 	private static void BuildOffers(SFOfferManager offers)
 	{
-		offers.Offers.Add(new SFOffer { Id = "com.example.puzzle", Title = "Puzzles", Description = "Install and open it", Url = "https://apps.example/puzzle", RewardCoins = 50 });
-		offers.Offers.Add(new SFOffer { Id = "com.example.racer", Title = "Racer", Description = "Install and open it", Url = "https://apps.example/racer", RewardCoins = 80 });
+		offers.Offers.Add(new SFOffer { Id = "com.example.puzzle", Title = "Puzzles", Description = "Install and open it", Url = "https://apps.example/puzzle", RewardCoins = 50, Icon = Blank<Sprite>("PuzzlesIcon") });
+		offers.Offers.Add(new SFOffer { Id = "com.example.racer", Title = "Racer", Description = "Install and open it", Url = "https://apps.example/racer", RewardCoins = 80, Icon = Blank<Sprite>("RacerIcon") });
 	}
 
 	/// <summary>
@@ -630,9 +630,10 @@ public static class Scenes
 	// ---------------------------------------------------------
 
 	/// <summary>
-	/// The store: main, offers, shop and upgrade pages side by side, with its own camera.
+	/// The store: main, offers, shop and upgrade pages side by side, with its own camera; its
+	/// "not enough coins" warning.
 	/// </summary>
-	private static void BuildStore(GameObject storeObject, SFScreenSelection screens, SFShopCategory[] categories, SFTipManager tips)
+	private static void BuildStore(GameObject storeObject, GameObject canvas, SFScreenSelection screens, SFShopCategory[] categories, SFTipManager tips)
 	{
 		SFBaitStore store = storeObject.AddComponent<SFBaitStore>();
 		store.MainCamera = Child(storeObject, "StoreCamera", 0, 0).AddComponent<Camera>();
@@ -642,7 +643,8 @@ public static class Scenes
 		store.Background.sharedMaterial = new Material();
 		store.CoinTextFields = new[] { Label(storeObject, "StoreCoins") };
 		store.FishFryCountText = Label(storeObject, "FishFryCount");
-		GameObject notEnough = Hidden(storeObject, "TheNotEnoughCoins");
+		// On the canvas: the tips after a loss warn with it while the store is hidden.
+		GameObject notEnough = Hidden(canvas, "TheNotEnoughCoins");
 		Label(notEnough, "NotEnoughText", "Not enough coins!");
 		Button(notEnough, "NotEnoughCoinsBackButton", store.OnNotEnoughCoinsBackButtonClicked);
 		Button(notEnough, "GetMoreCoinsButton", store.OnGetMoreCoinsClicked);

@@ -15,7 +15,10 @@ public class JobTests
 	[Fact]
 	public void SplashPlaysItsMusicAndLoadsTheGameOnceWithProgress()
 	{
-		Play.Install();
+		EngineHost.WebPlayer = true;
+		string page = Play.Capture(Play.Install);
+		EngineHost.WebPlayer = false;
+		Assert.Contains("[Facebook] Canvas.SetResolution(960, 600, False, 0, CenterHorizontal, Top(0))", page);
 		string log = Play.Do("orient LandscapeRight", "event Logo 1", "show Logo", "event Logo 2", "event Logo 2", "show", "run 1", "show");
 
 		Assert.Contains("isPlaying = True", log);
@@ -201,16 +204,17 @@ public class JobTests
 	{
 		Play.Install();
 		Play.Do(Play.Game);
-		StoreInventory.GiveItem("coins", 500);
 		Play.Lose();
 		SFTipManager tips = Play.Find<SFTipManager>();
 		tips.ForceFishFryTip = true;
 
-		string log = Play.Do("event LoseScreen 1", "run 0.2", "show");
+		string log = Play.Do("event LoseScreen 1", "run 0.2", "click TipBuyButton", "show");
 		Assert.Contains("UpgradeText=ONCE IT BITES YOU", log);
 		Assert.True(tips.TipsUI.GetBool("Visible"));
+		Assert.Contains("NotEnoughText=Not enough coins!", log);
 
-		log = Play.Do("click TipBuyButton", "show");
+		StoreInventory.GiveItem("coins", 500);
+		log = Play.Do("click NotEnoughCoinsBackButton", "click TipBuyButton", "show");
 		Assert.Contains("Message=Purchase Succesful!", log);
 		Assert.Contains("fish_shake=10", log);
 		Play.Do("click GenericMessageBox", "run 1");

@@ -10,19 +10,16 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		Return = 13, Escape = 27, Space = 32,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+		Escape = 27, A = 97, D = 100,
 		RightShift = 303, LeftShift, RightControl, LeftControl
 	}
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum DeviceOrientation { Unknown, LandscapeLeft = 3, LandscapeRight }
 	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight }
 
 	public static class SleepTimeout
 	{
 		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 
 	/// <summary>Levels are the scenes the host registered (EngineHost.RegisterScene); a load happens at the end of the frame.</summary>
@@ -30,7 +27,7 @@ namespace UnityEngine
 	{
 		public static int loadedLevel => Engine.loadedLevel;
 		public static string loadedLevelName => Engine.loadedLevelName;
-		public static bool isWebPlayer => false;
+		public static bool isWebPlayer => EngineHost.WebPlayer;
 		public static string bundleIdentifier => "com.example.app";
 
 		public static void LoadLevel(int index) { if (Check(index, "")) Engine.pendingLoad = index; }
@@ -84,7 +81,8 @@ namespace UnityEngine
 	{
 		public static int height => 720;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		/// <summary>The device's sleep setting; a headless host never sleeps, so nothing keeps it.</summary>
+		public static int sleepTimeout { set { } }
 	}
 
 	/// <summary>Prints to standard output.</summary>

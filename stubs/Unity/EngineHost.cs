@@ -20,7 +20,10 @@ namespace UnityEngine
 		private static Vector2 _pressPosition;
 
 		/// <summary>Unscaled seconds per frame.</summary>
-		public static float FrameTime { get; set; } = 1 / 60f;
+		public static float FrameTime { get; } = 1 / 60f;
+
+		/// <summary>The build's platform is the web player (Application.isWebPlayer); Reset keeps it.</summary>
+		public static bool WebPlayer { get; set; }
 
 		/// <summary>Folder of PlayerPrefs.txt.</summary>
 		public static string DataPath
@@ -70,7 +73,6 @@ namespace UnityEngine
 			Physics2D.ResetState();
 			PlayerPrefs.Forget();
 			Screen.orientation = ScreenOrientation.LandscapeLeft;
-			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			DeviceOrientation = DeviceOrientation.Unknown;
 			_pressPosition = Vector2.zero;
 		}

@@ -24,8 +24,6 @@ namespace UnityEngine
 
 		public int GetInstanceID() => _id;
 
-		public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
-
 		/// <summary>A destroyed object equals null, as in Unity.</summary>
 		public static bool operator ==(Object a, Object b)
 		{

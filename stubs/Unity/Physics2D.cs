@@ -176,7 +176,7 @@ namespace UnityEngine
 		[field: NonSerialized] public float angularVelocity { get; set; }
 		public float gravityScale { get; set; } = 1;
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
+		public float angularDrag { get; } = 0.05f;
 		public float mass { get; set; } = 1;
 		public bool isKinematic { get; set; }
 		public Vector2 centerOfMass { get; set; }

@@ -129,6 +129,8 @@ namespace UnityEngine
 		public void SetTrigger(string name) => _bools[name] = true;
 		public void SetBool(string name, bool value) => _bools[name] = value;
 		public bool GetBool(string name) => _bools.TryGetValue(name, out bool v) && v;
+		/// <summary>The parameters set on it so far, by name (a trigger stays true).</summary>
+		public IReadOnlyDictionary<string, bool> parameters => _bools;
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 	}
 

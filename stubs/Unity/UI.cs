@@ -44,7 +44,8 @@ namespace UnityEngine.UI
 	{
 		public class ButtonClickedEvent : UnityEvent { }
 
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick => _onClick;
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
