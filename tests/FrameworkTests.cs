@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -43,7 +42,7 @@ public class FrameworkTests
 		List<bool> states = new List<bool>();
 		SFTimeKeeping.GetInstance().AddOnGameStateChangedHandler(states.Add);
 
-		Play.Do("hold LeftButton 0.2", "press Escape", "press Escape");
+		Play.Do("hold LeftButton 0.2", "click PauseButton", "click ResumeButton");
 
 		Assert.Equal(new[] { true, false, true }, states);
 		Assert.True(@global.started);
@@ -53,31 +52,17 @@ public class FrameworkTests
 	public void MappedButtonIsDownWhileItsKeyIsHeldOrItIsPressed()
 	{
 		Play.Install();
-		Button left = new GameObject("Left").AddComponent<Button>();
-		Button right = new GameObject("Right").AddComponent<Button>();
-		SFButtonHandler handler = new SFButtonHandler { Buttons = new[] { left, right } };
-		handler.SetupButtons();
-		handler.SetMapping(left, KeyCode.A, false, false);
-		handler.SetMapping(right, KeyCode.D, true, false);
-
-		EngineHost.SetKey(KeyCode.A, true);
-		EngineHost.SetKey(KeyCode.D, true);
-		EngineHost.Step();
-		List<int> down = new List<int>();
-		handler.CheckInput(down);
-		Assert.True(handler.IsButtonDown(left));
-		Assert.False(handler.IsButtonDown(right));
-		Assert.Equal(new[] { 0 }, down);
-
-		EngineHost.SetKey(KeyCode.A, false);
-		EngineHost.PointerDown(right.gameObject);
-		EngineHost.Step();
-		handler.CheckInput(new List<int>());
-		Assert.False(handler.IsButtonDown(left));
-		Assert.True(handler.IsButtonDown(right));
-		EngineHost.PointerUp(right.gameObject);
-		handler.CheckInput(new List<int>());
-		Assert.False(handler.IsButtonDown(right));
+		Play.Do(Play.Game);
+		Rigidbody2D body = Play.Find<scr_player>().GetComponent<Rigidbody2D>();
+		foreach ((string input, float way) in new[] { ("D", 1f), ("A", -1f), ("RightButton", 1f), ("LeftButton", -1f) })
+		{
+			float speed = body.velocity.x;
+			Play.Do("hold " + input + " 0.2");
+			Assert.True((body.velocity.x - speed) * way > 1, input + " pushes its way while down");
+			float stamina = @global.stamina;
+			Play.Do("run 0.2");
+			Assert.True(@global.stamina > stamina, input + " is up once let go");
+		}
 	}
 
 	[Fact]

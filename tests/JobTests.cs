@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Assets.Common.Source;
 using Assets.Scripts;
@@ -89,7 +90,7 @@ public class JobTests
 		Play.Install();
 		KeyValueStorage.SetValue("BestTime", "5");
 		string log = Play.Do(Play.Game.Concat(new[] { "run 5", "show" }).ToArray());
-		Assert.DoesNotContain("has been spawned", log);
+		Assert.Empty(Object.FindObjectsOfType(typeof(scr_shark)));
 		Assert.Contains("started=False", log);
 
 		log = Play.Do("hold D 0.5", "show");
@@ -113,15 +114,20 @@ public class JobTests
 		Play.Do(Play.Game);
 		scr_player player = Play.Find<scr_player>();
 		Play.Do("hold D 0.2");
-		Assert.True(Play.Until(() => player.Fish.Count > 0 && @global.lives > 0));
+		Assert.True(Play.Until(() => player.Fish.Count > 1 && @global.lives > 0));
 		int lives = @global.lives;
-		StoreInventory.TakeItem("fish_shake", 4);
 
 		string log = Play.Do("click FishShakeButton", "show", "click FishShakeButton");
 		Assert.Equal(lives + 1, @global.lives);
-		Assert.Equal(0, StoreInventory.GetItemBalance("fish_shake"));
-		Assert.Contains("FishShakeCount=0", log);
+		Assert.Single(player.Fish);
+		Assert.Contains("FishShakeCount=4", log);
 		Assert.Contains("button FishShakeButton is not interactable", log);
+
+		Play.Do("press Escape", "click PauseRetryButton", "run 0.5", "hold D 0.2");
+		player = Play.Find<scr_player>();
+		StoreInventory.TakeItem("fish_shake", 3);
+		Assert.True(Play.Until(() => player.Fish.Count > 0 && @global.lives > 0));
+		Assert.Contains("FishShakeCount=0", Play.Do("click FishShakeButton", "show"));
 		Assert.True(Play.Find<SFTipManager>().ForceFishFryTip);
 	}
 
@@ -316,15 +322,24 @@ public class JobTests
 		string log = Play.Do("press Escape", "press Escape", "run 1", "click PlayButton", "event Fader 1", "hold D 0.3", "run 3", "show");
 		Assert.Matches("Fps=fps: (59|60)", log);
 		Assert.True(Play.Object("Water").GetComponent<MeshRenderer>().material.mainTextureOffset.x > 0.2f);
-		Assert.Equal(new Vector3(4, 4, 0), Play.Object("Sun").transform.position);
 		Assert.Equal(6, Play.Object("RopeLine").GetComponent<MeshFilter>().mesh.vertices.Length);
-		Assert.InRange(Play.Object("SharkFin").transform.position.x, -5.5f, 5.5f);
+		Transform sun = Play.Object("Sun").transform, fin = Play.Object("SharkFin").transform;
+		sun.position = Vector3.zero;
+		float x = fin.position.x;
+		Play.Do("run 1");
+		Assert.Equal(new Vector3(4, 4, 0), sun.position);
+		Assert.NotEqual(x, fin.position.x);
+		Assert.InRange(fin.position.x, -5.5f, 5.5f);
 	}
 
 	[Fact]
 	public void VungleManifestToolsIsAManifestToolThatChangesNothing()
 	{
-		Assert.IsAssignableFrom<ISoomlaManifestTools>(new Soomla.Vungle.VungleManifestTools());
-		Assert.Empty(typeof(ISoomlaManifestTools).GetMembers());
+		// As Soomla's editor does: each public, creatable manifest tool in the game is made.
+		object[] tools = typeof(scr_system).Assembly.GetTypes()
+			.Where(t => t.IsPublic && !t.IsAbstract && typeof(ISoomlaManifestTools).IsAssignableFrom(t) && t.GetConstructor(System.Type.EmptyTypes) != null)
+			.Select(System.Activator.CreateInstance).ToArray();
+		object vungle = Assert.Single(tools, t => t is Soomla.Vungle.VungleManifestTools);
+		Assert.Empty(vungle.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly));
 	}
 }

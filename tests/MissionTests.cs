@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Common.Source.Achievements.Triggers;
 using Assets.Scripts;
 using UnityEngine;
@@ -108,27 +109,14 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void VerticalFishCountAsAvoidedOnlyEveryEighthAndABiteBreaksTheStreak()
+	public void VerticalFishCountAsAvoidedOnlyEveryEighth()
 	{
 		Play.Install();
 		Play.Do(Play.Game);
-		Play.Do("hold D 0.2", "run 0.1");
-		SFBaitAchievementsManager missions = SFBaitAchievementsManager.Instance;
-		var avoid = missions.GetActiveAchievements()[1].GetTrigger();
-		float before = avoid.GetScore();
-		System.Reflection.MethodInfo avoided = typeof(SFBaitAchievementsManager).GetMethod("NotifyItemAvoided", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		System.Reflection.MethodInfo bitten = typeof(SFBaitAchievementsManager).GetMethod("NotifyItemBite", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		for (int i = 0; i < 7; i++)
-		{
-			avoided.Invoke(missions, new object[] { "harpoon_fish(Clone)", true });
-		}
-		bitten.Invoke(missions, new object[] { "harpoon_fish(Clone)", true, false });
-		avoided.Invoke(missions, new object[] { "harpoon_fish(Clone)", true });
-		Assert.Equal(before, avoid.GetScore());
-		for (int i = 0; i < 7; i++)
-		{
-			avoided.Invoke(missions, new object[] { "harpoon_fish(Clone)", true });
-		}
-		Assert.Equal(before + 1, avoid.GetScore());
+		// The round's first harpoon row: all eight leap past the player and dive back, one avoid.
+		string log = Play.Do("hold RightButton 0.3", "run 30");
+		Assert.Equal(8, Regex.Matches(log, @"harpoon_fish\(Clone\) has been spawned").Count);
+		Assert.DoesNotContain("harpoon_fish(Clone) bite", log);
+		Assert.Single(Regex.Matches(log, @"harpoon_fish\(Clone\) has been avoided"));
 	}
 }

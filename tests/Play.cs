@@ -43,6 +43,8 @@ public static class Play
 		typeof(SFTipManager).GetField("GameRated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		@global.started = @global.gamePaused = false;
 		@global.timer = @global.coins = 0;
+		@global.lives = 3;
+		@global.fish_attack_time = -2;
 		Soomla.Profile.SoomlaProfile.Logout(Soomla.Profile.Provider.FACEBOOK);
 		Soomla.Profile.SoomlaProfile.Logout(Soomla.Profile.Provider.TWITTER);
 		EngineHost.DataPath = Folder;

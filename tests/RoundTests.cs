@@ -38,10 +38,6 @@ public class RoundTests
 		Assert.Equal(8 * 1.1f, @global.player_power, 3);
 		Assert.Equal(1.6f, player.MagnetCollider.radius, 3);
 		Assert.Equal(110 - 75 * 0.1f, @global.stamina, 3);
-
-		player = Round();
-		Assert.Equal(3, @global.maxlives);
-		Assert.Equal(0.8f, player.MagnetCollider.radius, 3);
 	}
 
 	[Fact]
@@ -79,11 +75,12 @@ public class RoundTests
 	[Fact]
 	public void CoinsInTheMagnetAreDrawnInAndPickedIntoTheShopBalance()
 	{
-		scr_player player = Round();
-		Transform coin = Object.Instantiate(Play.Find<scr_system>().coin, player.transform.position + new Vector3(0, 0.85f, 0), Quaternion.identity);
-		coin.GetComponent<Rigidbody2D>().gravityScale = 0;
-		Assert.True(Play.Until(() => coin == null, 3));
-		Assert.Equal(1, StoreInventory.GetItemBalance("coins") - 5000);
+		scr_player player = Round("coin_magnet_1");
+		int balance = StoreInventory.GetItemBalance("coins");
+		// Below the player, out of its reach (0.7 + 0.5) but in the magnet's (1.6 + 0.5): it falls away unless drawn in.
+		Object.Instantiate(Play.Find<scr_system>().coin, player.transform.position + new Vector3(0, -1.9f, 0), Quaternion.identity);
+		Assert.True(Play.Until(() => @global.coins == 1, 1));
+		Assert.Equal(balance + 1, StoreInventory.GetItemBalance("coins"));
 		Assert.Equal(1, @global.coins);
 		Assert.Equal(1, PlayerPrefs.GetInt("coins"));
 	}

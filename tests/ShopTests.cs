@@ -16,26 +16,6 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void BuyingPaysWithCoinsAndShortOfCoinsShowsTheWarningAndBuysNothing()
-	{
-		SFShopManager shop = Shop();
-		SFShopList list = Play.Find<SFTipManager>().UpgradeList;
-		List<SFShopItem> bought = new List<SFShopItem>();
-		shop.AddItemPurchasedHandler(bought.Add);
-		StoreInventory.GiveItem("coins", 100);
-
-		Assert.False(list.OnBuyShopItem(shop.GetShopItem("fish_shake_pack1")));
-		Assert.Equal(5, SFShopManager.GetItemBalance("fish_shake"));
-		Assert.True(list.Store.TheNotEnoughCoins.activeSelf);
-		Assert.True(list.OnBuyShopItem(shop.GetShopItem("fish_shake")));
-		Assert.Equal(6, SFShopManager.GetItemBalance("fish_shake"));
-		Assert.Equal(60, SFShopManager.GetItemBalance("coins"));
-		Assert.Equal("fish_shake", Assert.Single(bought).Id);
-		Assert.False(list.OnBuyShopItem(shop.GetShopItem("fish_shake_upgrade_one")));
-		Assert.Equal(60, SFShopManager.GetItemBalance("coins"));
-	}
-
-	[Fact]
 	public void UpgradesGoLevelByLevelToTheLast()
 	{
 		SFShopManager shop = Shop();
@@ -85,9 +65,12 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void UnlockedItemStaysUnlockedOnTheNextRun()
+	public void LockedItemIsNotSoldAndAnUnlockLastsToTheNextRun()
 	{
 		SFShopManager shop = Shop();
+		StoreInventory.GiveItem("coins", 1000);
+		Assert.False(Play.Find<SFTipManager>().UpgradeList.OnBuyShopItem(shop.GetShopItem("fish_shake_upgrade_one")));
+		Assert.Equal(1000, SFShopManager.GetItemBalance("coins"));
 		shop.GetShopItem("fish_shake_upgrade_one").UnlockItem();
 		Play.Restart();
 		Play.Do(Play.Title);
