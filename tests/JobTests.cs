@@ -70,6 +70,15 @@ public class JobTests
 		Assert.True(PlayerPrefs.HasKey("Achievement_State_survive_10"));
 		Play.Do("click ResetAllButton");
 		Assert.False(PlayerPrefs.HasKey("Achievement_State_survive_10"));
+
+		// Two missions left for three panels: the third is hidden.
+		foreach (string id in new[] { "survive_10", "avoid_5", "lose_fast", "bites_3", "hits_3" })
+		{
+			PlayerPrefs.SetInt("Achievement_State_" + id, 3);
+		}
+		Play.Restart();
+		Play.Do(Play.Game.Append("press Escape").ToArray());
+		Assert.False(Play.Object("pausePanel 2").activeSelf);
 	}
 
 	[Fact]
@@ -113,7 +122,7 @@ public class JobTests
 		Play.Install();
 		Play.Do(Play.Game);
 		scr_player player = Play.Find<scr_player>();
-		Play.Do("hold D 0.2");
+		Play.Do("hold D 0.3");
 		Assert.True(Play.Until(() => player.Fish.Count > 1 && @global.lives > 0));
 		int lives = @global.lives;
 
@@ -123,7 +132,7 @@ public class JobTests
 		Assert.Contains("FishShakeCount=4", log);
 		Assert.Contains("button FishShakeButton is not interactable", log);
 
-		Play.Do("press Escape", "click PauseRetryButton", "run 0.5", "hold D 0.2");
+		Play.Do("press Escape", "click PauseRetryButton", "run 0.5", "hold D 0.3");
 		player = Play.Find<scr_player>();
 		StoreInventory.TakeItem("fish_shake", 3);
 		Assert.True(Play.Until(() => player.Fish.Count > 0 && @global.lives > 0));
@@ -318,6 +327,9 @@ public class JobTests
 
 		Play.Do("press Escape", "click StoreUpgradeButton", "run 2", "tap Stamina/Name", "run 0.5");
 		Assert.True(EngineHost.AllObjects().Single(o => o.name == "Name" && o.GetComponent<UnityEngine.UI.Text>().text == "Stamina").GetComponentInParent<Animator>().GetBool("IsExpanded"));
+		Play.Do("tap ExtraFish/Name");
+		Play.Find<SFExpandableList>().ContractExpandedElement();
+		Assert.DoesNotContain("Exception", Play.Do("run 0.5"));
 
 		string log = Play.Do("press Escape", "press Escape", "run 1", "click PlayButton", "event Fader 1", "hold D 0.3", "run 3", "show");
 		Assert.Matches("Fps=fps: (59|60)", log);

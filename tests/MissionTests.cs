@@ -73,6 +73,18 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void MissionWithoutARewardLeavesTheNextOnesRewardShown()
+	{
+		Play.Install();
+		Play.Do(Play.Game);
+		Play.Lose();
+		SFBaitAchievementsManager.Instance.GetPendingCompletedAchievements()[0].Reward = null;
+		string log = Play.Do("event LoseScreen 2", "event LoseScreen 4", "show");
+		Assert.DoesNotContain("Exception", log);
+		Assert.Contains("reward=30", log);
+	}
+
+	[Fact]
 	public void TriggersCountOnlyWhatTheirSettingsAskUpToTheLimit()
 	{
 		SFRecordAchievementTrigger record = new SFRecordAchievementTrigger { Limit = 10, MaxBites = 0 };
@@ -114,7 +126,7 @@ public class MissionTests
 		Play.Install();
 		Play.Do(Play.Game);
 		// The round's first harpoon row: all eight leap past the player and dive back, one avoid.
-		string log = Play.Do("hold RightButton 0.3", "run 30");
+		string log = Play.Do("hold RightButton 0.4", "run 30");
 		Assert.Equal(8, Regex.Matches(log, @"harpoon_fish\(Clone\) has been spawned").Count);
 		Assert.DoesNotContain("harpoon_fish(Clone) bite", log);
 		Assert.Single(Regex.Matches(log, @"harpoon_fish\(Clone\) has been avoided"));

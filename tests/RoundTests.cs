@@ -73,6 +73,18 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void HarpoonsComeSoonerTheLongerTheRoundLasts()
+	{
+		Round("extra_fish_1", "extra_fish_2");
+		Play.Do("run 15");
+		bool spawned = false;
+		Object.Instantiate(Play.Find<scr_system>().vertical_fish).GetComponent<SFVerticalFish>().AddFishSpawnedHandler(fish => spawned = true);
+		// 0.75 s of lead time at 15 seconds: the fish comes about 0.75 s after the spawner, not 1.5 s.
+		Play.Do("run 1");
+		Assert.True(spawned);
+	}
+
+	[Fact]
 	public void CoinsInTheMagnetAreDrawnInAndPickedIntoTheShopBalance()
 	{
 		scr_player player = Round("coin_magnet_1");

@@ -76,5 +76,7 @@ public class TipTests
 		Assert.Contains("Application.OpenURL: https://apps.example/", log);
 		Assert.False(tips.OfferUI.GetBool("Visible"));
 		Assert.True(Play.Object("TipOfferButton").GetComponent<UnityEngine.UI.Button>().interactable);
+		Play.Do("run 1");
+		Assert.False(tips.OfferUI.gameObject.activeSelf);
 	}
 }

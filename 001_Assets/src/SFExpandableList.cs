@@ -174,6 +174,9 @@ public class SFExpandableList : MonoBehaviour
 	/// </summary>
 	private void EnsureVisible()
 	{
+		// The row may have been contracted before the timer fired.
+		if (_expandedElement == null) { return; }
+
 		//Notify on expanded finished handler.
 		if (ElementExpandedFinishedHandler != null)
 		{

@@ -229,16 +229,17 @@ public class SFPaperdoll : MonoBehaviour {
 			left.position = DefaultLeftShoe.position;
 			left.rotation = DefaultLeftShoe.rotation;
 			// Shoes are children of the default shoes, which stay active; only their
-			// SpriteRenderers are switched off.
+			// SpriteRenderers are switched off. As children they already take the default shoe's
+			// scale, so their own stays at one.
 			left.SetParent(DefaultLeftShoe);
-			left.localScale = DefaultLeftShoe.localScale;
+			left.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		}
 		if (right != null && DefaultRightShoe != null)
 		{
 			right.position = DefaultRightShoe.position;
 			right.rotation = DefaultRightShoe.rotation;
 			right.SetParent(DefaultRightShoe);
-			right.localScale = DefaultRightShoe.localScale;
+			right.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		}
 
 		_currentLeftShoe = left;

@@ -744,17 +744,10 @@ public class SFScreenSelection : MonoBehaviour
 		}
 
 		var panelCount = visibleAchievementsCount;
-		// Make sure we have enough room to show a completed achievement if any.
-		if (showCompletedAchievemts) {
-			var maxActiveAchievements = SFSingleton<SFAchievementsManager>.Instance.GetMaxNumberOfActiveAchievements();
-			if (visibleAchievementsCount >= maxActiveAchievements) {
-				return;
-			}
-
-			if (completedAchievement.Any() == false) {
-				return;
-			}
-			
+		// Make sure we have enough room to show a completed achievement if any. Without room or
+		// pending ones, the unused panels are still hidden below.
+		var maxActiveAchievements = SFSingleton<SFAchievementsManager>.Instance.GetMaxNumberOfActiveAchievements();
+		if (showCompletedAchievemts && visibleAchievementsCount < maxActiveAchievements && completedAchievement.Any()) {
 			// Indexes from visibleAchievementsCount, so active plus pending completed achievements
 			// must not exceed the panel count.
 			for (int i = 0; i < completedAchievement.Count; i++) {

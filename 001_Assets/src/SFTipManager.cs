@@ -264,8 +264,8 @@ public class SFTipManager : MonoBehaviour
 		// - No valid offers; abort
 		if (validOffers.Count == 0)
 		{
-			// Returns before any state is recorded, so OfferUI stays active while _currentTipType
-			// still holds its previous value.
+			// OfferUI was only activated so its offer element could be found.
+			OfferUI.gameObject.SetActive(false);
 			return;
 		}
 
@@ -422,7 +422,7 @@ public class SFTipManager : MonoBehaviour
 		OfferUI.SetBool("Visible", false);
 
 		// After some time, disable the whole tip UI to stop it from overlapping the main menu UI
-		SFTimerManager.GetInstance().AddTimer(0.9f, () => { TipsUI.gameObject.SetActive(false); }, false);
+		SFTimerManager.GetInstance().AddTimer(0.9f, () => { OfferUI.gameObject.SetActive(false); }, false);
 
 		// Play sound
 		if (TipsAudioSource != null)

@@ -23,6 +23,13 @@ public class SFVerticalFish : MonoBehaviour
 
 	private void Update()
 	{
+		if (reducer < 2)
+		{
+			// The lead time grows with survival time, e.g. timer 30 gives 1.5 seconds. It is
+			// only updated while below 2.
+			reducer = (@global.timer / 20);
+		}
+
 		// Bubbles begin 1.5 seconds before the spawn time.
 		if (Time.time > delay - 1.5f - reducer && bubbles.isStopped)
 		{
@@ -44,13 +51,6 @@ public class SFVerticalFish : MonoBehaviour
             bubbles.emissionRate = 0;
             started = true;
             Destroy(gameObject, 2);
-
-            if (reducer < 2)
-            {
-                // The lead time grows with survival time, e.g. timer 30 gives 1.5 seconds. It is
-                // only updated while below 2.
-                reducer = (@global.timer / 20);
-            }
         }
 	}
 

@@ -483,7 +483,7 @@ public class scr_system : MonoBehaviour {
 
         var icon = achievementPanel.GetComponentsInChildren<Image>().First(x => x.name == iconName);
         var text = achievementPanel.GetComponentsInChildren<Text>().First(x => x.name == textName);
-        var reward = achievementPanel.GetComponentsInChildren<Text>().First(x => x.name == rewardName);
+        var reward = achievementPanel.GetComponentsInChildren<Text>(true).First(x => x.name == rewardName);
 
         icon.sprite = achievement.GetImage();
         text.text = achievement.GetDescription();
@@ -493,6 +493,7 @@ public class scr_system : MonoBehaviour {
         }
         else
         {
+            reward.gameObject.SetActive(true);
             reward.text = "" + achievement.GetReward().GetQuantity();
         }
     }
