@@ -75,7 +75,7 @@ public class scr_system : MonoBehaviour {
         aud = GetComponent<AudioSource>();
         _currentAchievementIndex = 0;
         MissionCompletedAudioSource.clip = MissionCompletedInitialClip;
-        _screenSelection = UnityEngine.GameObject.Find("screen_selection").GetComponent<SFScreenSelection>();
+        _screenSelection = GameObject.Find("screen_selection").GetComponent<SFScreenSelection>();
         _screenSelection.AddOnThemeChangedHandler(clip =>
         {
             music.clip = clip;
@@ -107,12 +107,6 @@ public class scr_system : MonoBehaviour {
         prevcoins = global.coins;
 		_bestTime = global.GetBestTime();
 	}
-
-    #region implicit dependencies
-
-    public object GameObject { get; set; }
-
-    #endregion
 
     #region UI interactions
 
@@ -199,7 +193,7 @@ public class scr_system : MonoBehaviour {
 			float offset = -10f - attack_gap/2f;
 			for (int f = 0; f < NumberOfVerticalFishes; f++) {
 				if(f!=exclude) {
-					Transform someFish = Instantiate(vertical_fish, new Vector3(offset,-6f + transform.position.y,0f), vertical_fish.rotation) as Transform;
+					Transform someFish = Instantiate(vertical_fish, new Vector3(offset,-6f + transform.position.y,0f), vertical_fish.rotation);
 				    if (someFish != null)
 				    {
 				        someFish.gameObject.GetComponent<SFVerticalFish>().AddFishSpawnedHandler(_fishSpawned);
@@ -239,7 +233,7 @@ public class scr_system : MonoBehaviour {
 		// Spawn a standard fish...
 		if(timer < Time.time && rope_parent) {
 			int fishkind = Random.Range(0,fishes.Length);
-			Transform fishTransform = Instantiate(fishes[fishkind], new Vector3(Random.Range(-6f,6f),-6f + transform.position.y,0f), fishes[fishkind].rotation) as Transform;
+			Transform fishTransform = Instantiate(fishes[fishkind], new Vector3(Random.Range(-6f,6f),-6f + transform.position.y,0f), fishes[fishkind].rotation);
 		    if (_fishSpawned != null && fishTransform != null)
 		        _fishSpawned(fishTransform.gameObject.GetComponent<scr_shark>());
 			if(global.lives <= 0) {
@@ -257,7 +251,7 @@ public class scr_system : MonoBehaviour {
 
 		// Spawn a shark as necessary
 		if(sharktimer < Time.time && global.lives > 0) {
-			Transform sharkTransform = Instantiate (shark, new Vector3 (Random.Range (-6f, 6f), -6f + transform.position.y, 0f), shark.rotation) as Transform;
+			Transform sharkTransform = Instantiate (shark, new Vector3 (Random.Range (-6f, 6f), -6f + transform.position.y, 0f), shark.rotation);
 		    if (_fishSpawned != null && sharkTransform != null)
 		        _fishSpawned(sharkTransform.gameObject.GetComponent<scr_shark>());
 		    // Each repeller level cuts 10% off the random part only. At level 3 the next shark
@@ -272,7 +266,7 @@ public class scr_system : MonoBehaviour {
 			// Subtracting half of x aims coins spawned near an edge back toward the middle.
 			Vector2 vel = new Vector2(Random.Range(5f,-5f) - pos.x/2f, Random.Range(5f,3f) + 10f);
 			for(int c = 0; c < coin_strip; c++) {
-				GameObject cn = (Instantiate(coin, pos, coin.rotation) as Transform).gameObject;
+				GameObject cn = Instantiate(coin, pos, coin.rotation).gameObject;
 				scr_coin script = cn.GetComponent<scr_coin>();
 				// Coins in a strip launch 0.2 seconds apart and are shifted sideways. With
 				// coin_strip 3, the delays are 0.01, 0.21 and 0.41, and the x shifts are -1.74,
@@ -356,7 +350,7 @@ public class scr_system : MonoBehaviour {
                 {
                     UIanim.SetBool("end_achievements", true);
                     var notifier = UIanim.GetComponentInChildren<SFAnimatorNotifier>();
-                    notifier.TriggeredAction2 = NotifyAllFuckersShouldBeEnabled;
+                    notifier.TriggeredAction2 = NotifyCompletedAchievementsShouldBeShown;
                 }
                 UIanim.SetTrigger("lose"); // Lose screen animation is played out
     			lost = true;
@@ -424,7 +418,7 @@ public class scr_system : MonoBehaviour {
     /// An animation event calls this to show the first pending mission in panel 0. The index then
     /// points at the next one.
     /// </summary>
-    private void NotifyAllFuckersShouldBeEnabled()
+    private void NotifyCompletedAchievementsShouldBeShown()
     {
         MissionCompletedAudioSource.clip = MissionCompletedInitialClip;
         MissionCompletedAudioSource.Play();
@@ -643,7 +637,7 @@ public class scr_system : MonoBehaviour {
         }
         else
         {
-            _recordIncreased = (UnityAction<float, float, int>)Delegate.Combine(_recordIncreased, handler);
+            _recordIncreased += handler;
         }
     }
 
@@ -655,11 +649,11 @@ public class scr_system : MonoBehaviour {
         }
         else
         {
-            _fishSpawned = (UnityAction<scr_shark>)Delegate.Combine(_fishSpawned, handler);
+            _fishSpawned += handler;
         }
     }
 
-    public void AddLooseHandler(Action<float> handler)
+    public void AddLoseHandler(Action<float> handler)
     {
         if (_loseHandler == null)
         {

@@ -5,9 +5,6 @@ using UnityEngine;
 
 namespace Assets.Scripts
 {
-    using Common.Source.Achievements;
-    using Common.Source.Achievements.Triggers;
-
     internal class SFBaitAchievementsManager : SFAchievementsManager
     {
         private SFPaperdoll _paperDoll;
@@ -129,7 +126,7 @@ namespace Assets.Scripts
             SFTimeKeeping.GetInstance().AddOnGameStateChangedHandler(OnGameStateChanged);
             _system.AddRecordIncreasedHandler(NotifyRecordIncreased);
             _system.AddFishSpawnedHandler(NotifyFishSpawned);
-            _system.AddLooseHandler(NotifyPlayerLoose);
+            _system.AddLoseHandler(NotifyPlayerLost);
         }
 
         private void NotifyFishSpawned(scr_shark shark)
@@ -214,7 +211,7 @@ namespace Assets.Scripts
             }
         }
 
-        private void NotifyPlayerLoose(float currentTime)
+        private void NotifyPlayerLost(float currentTime)
         {
             // The vertical-fish streak is cleared on every loss, even when the game is not
             // running.
