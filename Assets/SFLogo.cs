@@ -122,8 +122,8 @@ public class SFLogo : MonoBehaviour {
 	
 	private void embededCSS()
 	{
-		string JSON = "var fileref=document.createElement('link');fileref.setAttribute('rel', 'stylesheet');fileref.setAttribute('type', 'text/css');fileref.setAttribute('href', 'https://www.bait-games.example/games/bait/css/default_style.css');document.getElementsByTagName('head')[0].appendChild(fileref);";
-		Application.ExternalEval(JSON);		
+		string script = "var fileref=document.createElement('link');fileref.setAttribute('rel', 'stylesheet');fileref.setAttribute('type', 'text/css');fileref.setAttribute('href', 'https://www.bait-games.example/games/bait/css/default_style.css');document.getElementsByTagName('head')[0].appendChild(fileref);";
+		Application.ExternalEval(script);		
 	}
 	
 	private void SetFacebookCanvasSize()
@@ -133,15 +133,15 @@ public class SFLogo : MonoBehaviour {
 	
 	private void changeCanvasBackground()
 	{
-		string JSON = "document.getElementsByTagName('body')[0].style.backgroundImage=\"url('https://www.bait-games.example/games/bait/images/back.jpg')\";";	
-		Application.ExternalEval(JSON);
+		string script = "document.getElementsByTagName('body')[0].style.backgroundImage=\"url('https://www.bait-games.example/games/bait/images/back.jpg')\";";	
+		Application.ExternalEval(script);
 	}
 	
 	private void CreateDownloadButtons()
 	{
 		// Inserts the header before the first child of 'unityPlayerEmbed'. The script fails in the
 		// page if no element has that id.
-		string JSON = "" +
+		string script = "" +
 			"var iDiv = document.createElement('div');" +
 			"iDiv.className = 'header';" +
 			"iDiv.style.backgroundImage = \"url('https://www.bait-games.example/games/bait/images/top_back.jpg')\";" +
@@ -154,14 +154,14 @@ public class SFLogo : MonoBehaviour {
 			"unityContainer.insertBefore(iDiv, unityContainer.firstChild);" +
 			"";
 		
-		Application.ExternalEval(JSON);
+		Application.ExternalEval(script);
 	}
 	
 	private void CreateSocialButtons()
 	{
 		// Adds a 'social' div with Facebook, YouTube and Twitter links to the end of the body,
 		// each opening in a new tab.
-		string JSON = "" +
+		string script = "" +
 			"var socialDiv = document.createElement('div');" +
 			"socialDiv.className = 'social';" +
 				"" +
@@ -216,7 +216,7 @@ public class SFLogo : MonoBehaviour {
 				"document.getElementsByTagName('body')[0].appendChild(socialDiv);" +
 			"";
 		
-		Application.ExternalEval(JSON);
+		Application.ExternalEval(script);
 	}
 
 	#endregion Private Methods

@@ -102,18 +102,18 @@ public class SFPaperdoll : MonoBehaviour {
 		if (apparelItem.ApparelType == SFBaitApparelItem.EBaitApparelItemType.Hat)
 		{
 			// Each equip makes a new instance, and the Equip methods destroy the previous one.
-			EquipHat((Transform)Object.Instantiate(apparelItem.Prefabs[0]));
+			EquipHat(Object.Instantiate(apparelItem.Prefabs[0]));
 		}
 
 		if (apparelItem.ApparelType == SFBaitApparelItem.EBaitApparelItemType.Costume)
 		{
-			EquipCostume((Transform)Object.Instantiate(apparelItem.Prefabs[0]));
+			EquipCostume(Object.Instantiate(apparelItem.Prefabs[0]));
 		}
 
 		if (apparelItem.ApparelType == SFBaitApparelItem.EBaitApparelItemType.Shoes)
 		{
 			// Shoes need two prefabs, left then right.
-			EquipShoes((Transform)Object.Instantiate(apparelItem.Prefabs[0]), (Transform)Object.Instantiate(apparelItem.Prefabs[1]));
+			EquipShoes(Object.Instantiate(apparelItem.Prefabs[0]), Object.Instantiate(apparelItem.Prefabs[1]));
 		}
 	}
 

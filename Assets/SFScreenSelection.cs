@@ -120,7 +120,7 @@ public class SFScreenSelection : MonoBehaviour
 		// time, so number text in that style can draw without adding glyphs mid-game.
 		PreloadFont.RequestCharactersInTexture("0123456789.", 48, FontStyle.Bold);
 
-		SFSingleton<SFAchievementsManager>.Instance.SetAllAchievementsCompletedHandler(OnAllMissionsCompleted);
+		SFAchievementsManager.Instance.SetAllAchievementsCompletedHandler(OnAllMissionsCompleted);
 		SelectRandomBackground();
 
 		var leaderBoard = FindObjectOfType<SFLeaderBoards>();
@@ -155,7 +155,7 @@ public class SFScreenSelection : MonoBehaviour
 
 		_firstTime = false;
 
-		SFSingleton<SFAchievementsManager>.Instance.addAchievementCompletedHandler(OnAchievementCompletedHandler);
+		SFAchievementsManager.Instance.addAchievementCompletedHandler(OnAchievementCompletedHandler);
 
 		// Setup music/sound levels at startup
 		_musicVolume = PlayerPrefs.HasKey("MusicVolume") ? PlayerPrefs.GetFloat("MusicVolume") : 0.0f;
@@ -343,7 +343,7 @@ public class SFScreenSelection : MonoBehaviour
 	{
 
 		var text = "I survived for " + global.timer + "″. How long can you survive?";
-		_socialManager.PostStory(provider, text, "The Bait", string.Empty, "The Bait", global.GetServerParams().FacebookPostLink, global.GetServerParams().FacebookPostImageUrl, (Reward)null);
+		_socialManager.PostStory(provider, text, "The Bait", string.Empty, "The Bait", global.GetServerParams().FacebookPostLink, global.GetServerParams().FacebookPostImageUrl, null);
 	}
 
 	public void OnShopButtonClicked()
@@ -436,8 +436,7 @@ public class SFScreenSelection : MonoBehaviour
 
 	public void OnChangeGameState()
 	{
-		var gamePaused = global.gamePaused;
-		if (gamePaused) {
+		if (global.gamePaused) {
 			DisableQuitConfirmation(true);
 			this.PauseButton.interactable = true;
 		} else {
@@ -639,7 +638,7 @@ public class SFScreenSelection : MonoBehaviour
 	{
 		// Panel indexes line up with achievement slots, so the panel count must equal the maximum
 		// number of active achievements.
-		if (achievementsPanelsGameObjects == null || achievementsPanelsGameObjects.Count() != SFSingleton<SFAchievementsManager>.Instance.GetMaxNumberOfActiveAchievements()) {
+		if (achievementsPanelsGameObjects == null || achievementsPanelsGameObjects.Count() != SFAchievementsManager.Instance.GetMaxNumberOfActiveAchievements()) {
 			return;
 		}
 
@@ -746,7 +745,7 @@ public class SFScreenSelection : MonoBehaviour
 		var panelCount = visibleAchievementsCount;
 		// Make sure we have enough room to show a completed achievement if any. Without room or
 		// pending ones, the unused panels are still hidden below.
-		var maxActiveAchievements = SFSingleton<SFAchievementsManager>.Instance.GetMaxNumberOfActiveAchievements();
+		var maxActiveAchievements = SFAchievementsManager.Instance.GetMaxNumberOfActiveAchievements();
 		if (showCompletedAchievemts && visibleAchievementsCount < maxActiveAchievements && completedAchievement.Any()) {
 			// Indexes from visibleAchievementsCount, so active plus pending completed achievements
 			// must not exceed the panel count.

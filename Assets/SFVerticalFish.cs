@@ -40,7 +40,7 @@ public class SFVerticalFish : MonoBehaviour
         {
             if (@global.lives > 0)
             {
-                Transform fishInstance = Instantiate(fish, transform.position, transform.rotation) as Transform;
+                Transform fishInstance = Instantiate(fish, transform.position, transform.rotation);
 
                 if (_fishSpawned != null && fishInstance != null)
                 {

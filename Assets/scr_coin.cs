@@ -74,7 +74,7 @@ public class scr_coin : MonoBehaviour
 		if (other.gameObject.layer == 9)
 		{
 			@global.playerhead.SetTrigger("happy");
-			Transform transform = Instantiate(coin_pickup, this.transform.position, coin_pickup.rotation) as Transform;
+			Transform pickup = Instantiate(coin_pickup, transform.position, coin_pickup.rotation);
 
 			// Pickups in quick succession raise the pitch by 0.05 each. Pickups 0.1 seconds apart
 			// or less keep the pitch, and a gap of 1.5 seconds or more resets it to 1.
@@ -84,7 +84,7 @@ public class scr_coin : MonoBehaviour
                 if (Time.time - @global.cointime > 0.1f)
                 {
 					coinpitch += 0.05f;
-                    transform.GetComponent<AudioSource>().pitch = coinpitch;
+                    pickup.GetComponent<AudioSource>().pitch = coinpitch;
                 }
 			}
 			else

@@ -106,7 +106,6 @@ public class scr_player : MonoBehaviour {
 		_buttonHandler.SetMapping (LeftButton, KeyCode.A, false, false);
 		_buttonHandler.SetMapping (RightButton, KeyCode.D, false, false);
 
-		int balance = SFShopManager.GetItemBalance ("fish_shake");
 		// The button is shown with its stock count but stays disabled until AddFish enables it.
 		FishShakeButon.interactable = false;  // will be activated by the first Fish that gets jumped by the player
 		FishShakeButon.gameObject.SetActive (true);
@@ -257,7 +256,7 @@ public class scr_player : MonoBehaviour {
 
 		selectedFish.transform.parent = null;
 		if (ZapEffect != null) {
-			GameObject g = (GameObject)Instantiate (ZapEffect, selectedFish.transform.position, selectedFish.transform.rotation);
+			GameObject g = Instantiate (ZapEffect, selectedFish.transform.position, selectedFish.transform.rotation);
 			// The zap is parented to the fish so it falls with it.
 			g.transform.parent = selectedFish.transform;
 			var anim = selectedFish.GetComponentInChildren<Animator>();
@@ -270,13 +269,13 @@ public class scr_player : MonoBehaviour {
 			SpriteRenderer[] _parts = selectedFish.GetComponentsInChildren<SpriteRenderer>();
 			foreach (var part in _parts)
 			{
-				// Make black easly. This algorithm lets the color of fish like Pink Ninja
+				// Make black easily. This algorithm lets the color of fish like Pink Ninja
 				// bleed through.
-				part.color = new Color (0.3f, 00.3f, 0.3f);
+				part.color = new Color (0.3f, 0.3f, 0.3f);
 			}
 		}
 		// A fresh body lets the detached fish drop away under gravity.
-		Rigidbody2D rig = selectedFish.gameObject.AddComponent<Rigidbody2D>();
+		selectedFish.gameObject.AddComponent<Rigidbody2D>();
 
 		// Both the shop stock and the local count go down, so the label matches without reading
 		// the shop again.

@@ -222,14 +222,13 @@ public class scr_shark : MonoBehaviour {
 					coll.rigidbody.AddForceAtPosition(((@global.fishparent.position-transform.position).normalized)*20,transform.position,ForceMode2D.Impulse);
 				}
 				// Disabling this script stops its steering and the turning in LateUpdate.
-				scr_shark shark=GetComponent<scr_shark>();
-				shark.enabled=false;
+				enabled=false;
 
 				anim.SetBool ("bite", true);
 				@global.playerhead.SetTrigger("bite");
 				if (_fishBite != null)
 				{
-					_fishBite(gameObject.name, shark.vertical, @global.lives == 0);
+					_fishBite(gameObject.name, vertical, @global.lives == 0);
 				}
 				drops.Stop();
 				// Small fish cost one life; a big shark takes all lives.
@@ -276,7 +275,7 @@ public class scr_shark : MonoBehaviour {
 				}
 			}
 
-			GameObject eff = Instantiate(bite_effect.gameObject, coll.contacts[0].point, bite_effect.rotation) as GameObject;
+			GameObject eff = Instantiate(bite_effect.gameObject, coll.contacts[0].point, bite_effect.rotation);
 			eff.transform.parent = @global.fishparent; // keep it together with the rest of the fish
 
 		}else{
@@ -300,7 +299,7 @@ public class scr_shark : MonoBehaviour {
 				_fishHit(gameObject.name);
 			}
 			
-			GameObject eff = Instantiate(bite_effect.gameObject, coll.contacts[0].point, bite_effect.rotation) as GameObject;
+			GameObject eff = Instantiate(bite_effect.gameObject, coll.contacts[0].point, bite_effect.rotation);
 			eff.transform.parent = @global.fishparent; // keep it together with the rest of the fish
 			
 		}

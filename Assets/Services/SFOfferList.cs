@@ -61,7 +61,7 @@ public class SFOfferList : MonoBehaviour
 		Transform parent = scrollRect != null && scrollRect.content != null ? scrollRect.content : transform;
 		foreach (SFOffer offer in offerManager.Offers)
 		{
-			SFOfferElement element = (SFOfferElement)Instantiate(ElementPrefab);
+			SFOfferElement element = Instantiate(ElementPrefab);
 			element.transform.parent = parent;
 			element.gameObject.SetActive(true);
 			element.SetOffer(offer);

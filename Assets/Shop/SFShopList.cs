@@ -41,7 +41,7 @@ public class SFShopList : MonoBehaviour
 				{
 					continue;
 				}
-				SFShopItemElement element = (SFShopItemElement)Instantiate(ElementPrefab);
+				SFShopItemElement element = Instantiate(ElementPrefab);
 				element.transform.SetParent(Content != null ? Content : transform);
 				element.SetShopItem(shopItem);
 				element.BuyAction = OnBuyShopItem;
