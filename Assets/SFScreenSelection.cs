@@ -195,8 +195,8 @@ public class SFScreenSelection : MonoBehaviour
 		// fish_shake are given once per install unless storage is wiped.
 		string first = KeyValueStorage.GetValue("First");
 		if (string.IsNullOrEmpty(first)) {
-			var items = _shopManager.GetShopItem("fish_shake");
-			items.GetSoomlaPurchableVirtualItem().Give(5);
+			var fishShake = _shopManager.GetShopItem("fish_shake");
+			fishShake.GetSoomlaPurchableVirtualItem().Give(5);
 			KeyValueStorage.SetValue("First", "false");
 		}
 	}

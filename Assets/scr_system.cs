@@ -305,12 +305,12 @@ public class scr_system : MonoBehaviour {
 		}
 
 		// Colors of the arrow buttons change to reflect the colors of the stamina bar
-		var colours2 = arrow_buttons[0].colors;
+		var arrowColours = arrow_buttons[0].colors;
 		// This reads the red bar's alpha from the previous frame, because the alpha is set further
 		// down.
-		colours2.pressedColor = Color.red * staminaBarRed.color.a + Color.yellow * (1f - staminaBarRed.color.a);
-		arrow_buttons[0].colors = colours2;
-		arrow_buttons[1].colors = colours2;
+		arrowColours.pressedColor = Color.red * staminaBarRed.color.a + Color.yellow * (1f - staminaBarRed.color.a);
+		arrow_buttons[0].colors = arrowColours;
+		arrow_buttons[1].colors = arrowColours;
 
 		// The butiful stamina bar
 		staminaBarRed.color = new Color (1f, 1f, 1f, 1f - global.stamina/100f + staminaRedness/5f);
