@@ -9,9 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job, from the start, through the commands a player types.
+/// What the game offers, each from the start, through the commands a player types.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	[Fact]
 	public void SplashPlaysItsMusicAndLoadsTheGameOnceWithProgress()
@@ -308,8 +308,8 @@ public class JobTests
 			SFDebug.Configure();
 		});
 
-		Assert.Matches(@"\[INFO\]</b> JobTests DebugLogsPrintFormattedAndObeyConfigure\(\)</color><b>  hello", log);
-		Assert.Contains("[ERROR]</b> JobTests", log);
+		Assert.Matches(@"\[INFO\]</b> GameTests DebugLogsPrintFormattedAndObeyConfigure\(\)</color><b>  hello", log);
+		Assert.Contains("[ERROR]</b> GameTests", log);
 		Assert.DoesNotContain("hidden", log);
 		Assert.DoesNotContain("silent", log);
 	}
