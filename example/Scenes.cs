@@ -704,10 +704,13 @@ public static class Scenes
 
 	private static SFShopList List(GameObject page, string name, SFBaitStore store, string prefix, params SFShopCategory[] categories)
 	{
+		// The frame and its content are as tall as the rows (40 each) that the list makes.
+		float height = 40 * categories.Sum(c => c.GetComponentsInChildren<SFShopItem>(true).Count(i => i.ShopItemType != SFShopItem.EShopItemType.Upgrade));
 		GameObject listObject = Child(page, name);
-		listObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 120);
+		listObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100, height);
 		ScrollRect scroll = listObject.AddComponent<ScrollRect>();
-		scroll.content = Child(listObject, name + "Content").AddComponent<RectTransform>();
+		scroll.content = Rect(listObject, name + "Content", height);
+		scroll.content.gameObject.AddComponent<RowLayout>();
 		SFShopList list = listObject.AddComponent<SFShopList>();
 		list.Categories = categories;
 		list.Content = scroll.content;

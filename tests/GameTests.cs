@@ -200,6 +200,7 @@ public class GameTests
 
 		log = Play.Do("press Escape", "click StoreUpgradeButton", "run 2", "click Stamina/UpgradeUpgradeButton", "click ExtraFish/UpgradeUpgradeButton", "click ExtraFish/UpgradeUpgradeButton", "show");
 		Assert.Equal(1, SFShopManager.GetGoodUpgradeLevel("stamina"));
+		Assert.Contains("Name=Stamina", log);
 		Assert.Contains("coins=40", log);
 		Assert.Contains("NotEnoughText=Not enough coins!", log);
 
